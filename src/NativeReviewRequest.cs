@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class NativeReviewRequest
+{
+    public static void RequestReview()
+    {
+    }
+}
