@@ -90,7 +90,7 @@ public class BackGroundManager : EventSingleton<BackGroundManager> {
 		RegisterGameEvent (GameEventType.GameOver_MainAnimation_Start);
 
 
-		MonoSingleton<TableManager>.Instance.GetConstraints("camera_zoom_size", out cameraOrthSize, 0.5f);
+		MonoSingleton<TableManager>.Instance.GetConstraints("camera_zoom_size", ref cameraOrthSize, 0.5f);
 
 		widgetMainA.alpha = 1;
 		widgetMainB.alpha = 0;

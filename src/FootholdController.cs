@@ -1,7 +1,7 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
-using TableContext_Data;
+using static TableContext_Data;
 
 public class FootholdController : GameEventHandler
 {
@@ -109,7 +109,7 @@ public class FootholdController : GameEventHandler
 				}
 				break;
 			case GameEventType.Enable_JetPack:
-				ZalviTra.SendGameEvent(GameEventType.PlaySound, null, "SFX_29");
+				NJUtil.SendGameEvent(GameEventType.PlaySound, null, "SFX_29");
 				CheckAutoJump( jetPackCount, Item_Character.JumpType.Jetpack );
 				break;
 			case GameEventType.CheckNextItem:
@@ -272,7 +272,7 @@ public class FootholdController : GameEventHandler
 		}
         InRangedItem.Clear();
 
-		ZalviTra.SendGameEvent( GameEventType.Set_FootHold_InitComplete , null );
+		NJUtil.SendGameEvent( GameEventType.Set_FootHold_InitComplete , null );
 	}
 
 	/// <param name="_number"> 전체 발판 그룹에서의 번호.</param>
@@ -723,7 +723,7 @@ public class FootholdController : GameEventHandler
 
 		}
 		
-		ZalviTra.SendGameEvent( GameEventType.Complete_CheckedReviveFoothold, null );
+		NJUtil.SendGameEvent( GameEventType.Complete_CheckedReviveFoothold, null );
 	}
 
 	/// <summary>
@@ -816,7 +816,7 @@ public class FootholdController : GameEventHandler
                     }
                 }
 			
-			ZalviTra.SendGameEvent( GameEventType.InRangedItemCheck_Complete, null );
+			NJUtil.SendGameEvent( GameEventType.InRangedItemCheck_Complete, null );
 		}
 		else
 		{

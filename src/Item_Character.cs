@@ -703,7 +703,7 @@ public class Item_Character : GameEventHandler
             Item_Character.currentGroundedItem = null;
 
             StopAllCoroutines();
-            NJUtil.SendGameEvent(GameEventType.Dead_Character, null, DeadType.DeadZone);
+            NJUtil.SendGameEvent(GameEventType.Dead_Character, null, DeadType.Fall);
 
 			return;
         }

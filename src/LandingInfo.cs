@@ -104,7 +104,7 @@ public class PlayerController : GameEventHandler
 		switch (currentState)
 		{
 			case GameState.Ready:
-				if (_type == UserActionType.GCOIN || _type == UserActionType.SCORE)
+				if (_type == UserActionType.GCOIN || _type == UserActionType.GSCORE)
 				{
 					DataManager.GetData.questInfo.CurrentQuest().InitValue();
 				}
@@ -115,7 +115,7 @@ public class PlayerController : GameEventHandler
 					int character = DataManager.GetData.characterInfo.currentCharacter;
 					DataManager.GetData.questInfo.CurrentQuest().AddValueList(character);
 				}
-				else if (_type == UserActionType.ASCORE || _type == UserActionType.SCORE)
+				else if (_type == UserActionType.ASCORE || _type == UserActionType.GSCORE)
 				{
 					int score = DataManager.GetData.commonInfo.GetLastScore();
 					DataManager.GetData.questInfo.CurrentQuest().AddValue(score);

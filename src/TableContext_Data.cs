@@ -140,6 +140,8 @@ public class TableContext_Data {
             INAPP,
             ADS,
             GACHA,
+            DEFAULT,
+            URI,
         }
 
         public int idx;

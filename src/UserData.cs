@@ -276,6 +276,7 @@ public class UserData
             else if (data.char_type == TableContext_Data.Character_Node.CharacterPurchaseType.ADS ||
                 data.char_type == TableContext_Data.Character_Node.CharacterPurchaseType.GACHA ||
                 data.char_type == TableContext_Data.Character_Node.CharacterPurchaseType.DEFAULT ||
+                data.char_type == TableContext_Data.Character_Node.CharacterPurchaseType.URI ||
                 data.char_type == TableContext_Data.Character_Node.CharacterPurchaseType.INAPP)
             {
                 if (ownedCharacterList.Contains(data.idx) == false)
@@ -754,7 +755,7 @@ public class UserData
                 lastAdsTimeDict.Clear();
                 for (int i = 0; i < data.currency_list.Count; i++)
                 {
-                    if(data.currency_list[i].purchase_type == TableContext_Data.Currency_Node.PurchaseType.AD)
+                    if(data.currency_list[i].purchase_type == TableContext_Data.Currency_Node.PurchaseType.ADS)
                     {
                         lastAdsTimeDict.Add(data.currency_list[i].idx, DateTime.MinValue);
                     }
@@ -786,13 +787,13 @@ public class UserData
 
         public void ViewAds(TableContext_Data.Currency_Node data)
         {
-            if(data.purchase_type != TableContext_Data.Currency_Node.PurchaseType.AD)
+            if(data.purchase_type != TableContext_Data.Currency_Node.PurchaseType.ADS)
             {
                 Debug.LogErrorFormat("요청한 테이블 데이터는 광고가 아닙니다. 확인해주세요. > {0}/{1}", data.idx, data.purchase_type);
                 return;
             }
 
-            if (data.purchase_type == TableContext_Data.Currency_Node.PurchaseType.AD && GetRemainSeconds(data) <= 0)
+            if (data.purchase_type == TableContext_Data.Currency_Node.PurchaseType.ADS && GetRemainSeconds(data) <= 0)
             {
                 DateTime currentTime = NJUtil.GetTime();
                 if (lastAdsTimeDict.ContainsKey(data.idx) == true)
@@ -812,7 +813,7 @@ public class UserData
 
         private void RefreshDictionary(TableContext_Data.Currency_Node data)
         {
-            if (data.purchase_type == TableContext_Data.Currency_Node.PurchaseType.AD)
+            if (data.purchase_type == TableContext_Data.Currency_Node.PurchaseType.ADS)
             {
                 if(lastAdsTimeDict.ContainsKey(data.idx) == false)
                 {
