@@ -1,6 +1,18 @@
+// The example: `dotnet run --project example [-- --aspect W:H] [--assetbundle] [--data DIR]`,
+// then one command a line on standard input; the screen is printed after each.
+using System;
+
 public static class Program
 {
-    public static void Main(string[] args)
-    {
-    }
+	public static void Main(string[] args)
+	{
+		Host host = new Host(args);
+		Console.WriteLine(host.Screen());
+		string line;
+		while (!host.Quit && (line = Console.ReadLine()) != null) {
+			Console.WriteLine("> " + line);
+			if (!host.Run(line)) { Console.WriteLine("unknown command or target: " + line); }
+			Console.WriteLine(host.Screen());
+		}
+	}
 }
