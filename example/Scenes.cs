@@ -162,6 +162,7 @@ public static partial class Scenes
 		GameObject uiCamera = Obj("Camera", uiRoot);
 		uiCamera.AddComponent<Camera>();
 		uiCamera.AddComponent<UICamera>();
+		AddShapeFitters(uiRoot);
 		// Kept at scale 1 with its parent at the origin: it is placed by world position.
 		GameObject nextRound = Obj("InGameUI_NextRound");
 

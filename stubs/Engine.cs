@@ -43,6 +43,10 @@ namespace UnityEngine
 		// Forgets every object, time and registration: a fresh engine (for tests).
 		public static void Reset()
 		{
+			foreach (GameObject go in sceneObjects) {
+				go.destroyed = true;
+				foreach (Component c in go.components) { c.destroyed = true; }
+			}
 			sceneObjects.Clear(); pendingStart.Clear(); coroutines.Clear(); invokes.Clear();
 			destroyQueue.Clear(); overlaps.Clear(); sceneBuilders.Clear(); keysDown.Clear(); sceneLoads.Clear();
 			Errors.Clear();
