@@ -1,8 +1,8 @@
 /*
  * Shared set-up: a fresh engine for each test and the shipped tables loaded as the game boots.
- * Engine.Reset() drops its objects without destroying them, so a singleton's static instance
- * would survive it alive; destroying every object first makes the singletons re-create and
- * unregisters every event receiver.
+ * Engine.Reset() marks its objects destroyed without sending OnDestroy, so event receivers
+ * would stay in GameEventHandler's static lists; destroying every object first unregisters them.
+ * The sign-in state outlives the reset too: signed out here.
  */
 using System;
 using System.Linq;
@@ -17,6 +17,7 @@ public static class GameFixture
 
     public static void ResetEngine()
     {
+        GooglePlayGames.PlayGamesPlatform.Instance.SignOut();
         foreach (GameObject go in Engine.SceneObjects().Where(g => g.transform.parent == null).ToList())
         {
             UnityEngine.Object.DestroyImmediate(go);
