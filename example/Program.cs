@@ -1,5 +1,6 @@
 // The example: `dotnet run --project example [-- --aspect W:H] [--assetbundle] [--data DIR]`,
 // then one command a line on standard input; the screen is printed after each.
+// --signin-fails makes the game-service sign-in fail (the stand-in's Social.SignInFails).
 using System;
 
 public static class Program
