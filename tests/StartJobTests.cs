@@ -1,0 +1,74 @@
+/*
+ * The start's jobs (JOBS.md 1, 2, 21, 22, 23), walked through the example as a player would.
+ * s[i] is the screen after the i-th command.
+ */
+using System;
+using System.Diagnostics;
+using System.IO;
+using Xunit;
+
+public class StartJobTests
+{
+    [Fact]
+    public void Job01_BootShowsTheTitleThenTheIntroWithTheManagersStarted()
+    {
+        string[] s = ExampleRun.Run("wait 3\nwait 3\n", ExampleRun.NewDataDir());
+        Assert.Contains("scene: Title", s[0]);
+        Assert.Contains("scene: Main", s[1]);
+        Assert.Contains("window UI_Title", s[1]);
+        Assert.Contains("record: store: purchasing unavailable", s[1]);
+        Assert.Contains("record: notifications: initialized", s[1]);
+        Assert.DoesNotContain("window UI_Title", s[2]);
+        Assert.Contains("window UI_Intro", s[2]);
+        Assert.DoesNotContain("error:", string.Concat(s));
+    }
+
+    [Fact]
+    public void Job02_BootFromTheAssetServerAndStayOnTheTitleWithoutIt()
+    {
+        string root = AppContext.BaseDirectory;
+        while (!File.Exists(Path.Combine(root, "stubs", "asset_server.py"))) { root = Path.GetDirectoryName(root); }
+        using (Process server = Process.Start("python3", Path.Combine(root, "stubs", "asset_server.py") + " --port 8000")) {
+            System.Threading.Thread.Sleep(1500);
+            string[] up = ExampleRun.Run("wait 6\n", ExampleRun.NewDataDir(), "--assetbundle");
+            server.Kill();
+            server.WaitForExit();
+            Assert.Contains("record: web request: http://assets.example:8000/ninjaboy/1.0.0/android/datatables.bundle ok", up[1]);
+            Assert.Contains("window UI_Intro", up[1]);
+        }
+        string[] down = ExampleRun.Run("wait 6\n", ExampleRun.NewDataDir(), "--assetbundle");
+        Assert.Contains("AssetFileList.json failed", down[1]);
+        Assert.Contains("scene: Title", down[1]);
+    }
+
+    [Fact]
+    public void Job21_PauseSavesAndTheNextStartHasTheSameData()
+    {
+        string dir = ExampleRun.NewDataDir();
+        ExampleRun.Run(ExampleRun.ToLobby + "click UI_Main.OnClickButton_Currency\nclick UI_Currency.OnClickButton_Purchased 1\nkey escape\npause\n", dir);
+        string prefs = File.ReadAllText(Path.Combine(dir, "PlayerPrefs.json"));
+        Assert.DoesNotContain("coin", prefs);
+        string[] s = ExampleRun.Run("wait 6\n", dir);
+        Assert.Contains("window UI_Main: HighScoreTitle=\"Best\" HighScore=\"0\" Coins=\"50\"", s[1]);
+        Assert.DoesNotContain("UI_Intro", s[1]);
+    }
+
+    [Fact]
+    public void Job22_TheReminderIsScheduledInTheBackgroundAndCancelledOnReturn()
+    {
+        string[] s = ExampleRun.Run(ExampleRun.ToLobby + "pause\nresume\n", ExampleRun.NewDataDir());
+        Assert.Contains("record: notification scheduled: Come back and jump higher! in 12h", s[5]);
+        Assert.Contains("record: notifications: all cancelled\nrecord: notification badge: 0", s[6]);
+    }
+
+    [Fact]
+    public void Job23_LobbyMusicStopsWithItsToggleAndStaysOff()
+    {
+        string dir = ExampleRun.NewDataDir();
+        string[] s = ExampleRun.Run(ExampleRun.ToLobby + "click UI_Main.OnClickButton_Config\nclick UI_Config.OnClickButton_BGM\nquit\n", dir);
+        Assert.Contains("sounds: BGM_3", s[4]);
+        Assert.Contains("sounds: -", s[6]);
+        s = ExampleRun.Run("wait 6\n", dir);
+        Assert.DoesNotContain("BGM_3", s[1]);
+    }
+}
