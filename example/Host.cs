@@ -18,11 +18,13 @@ public class Host
 		string aspect = "9:16";
 		string data = "data";
 		Scenes.AssetBundle = false;
+		Social.SignInFails = false;
 		for (int i = 0; i < args.Length; i++) {
 			if (args[i] == "--aspect" && i + 1 < args.Length) { aspect = args[++i]; }
 			else if (args[i] == "--data" && i + 1 < args.Length) { data = args[++i]; }
 			else if (args[i] == "--assetbundle") { Scenes.AssetBundle = true; }
 			else if (args[i] == "--seed" && i + 1 < args.Length) { UnityEngine.Random.InitState(int.Parse(args[++i])); }
+			else if (args[i] == "--signin-fails") { Social.SignInFails = true; }
 		}
 		Engine.Reset();
 		string[] wh = aspect.Split(':');
@@ -152,7 +154,7 @@ public class Host
 		if (state != null && !DataManager.IsNull) {
 			GameStateInfo info = (GameStateInfo)typeof(StateManager).GetField("stateInfo", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(state);
 			UserData.CommonInfo common = DataManager.GetData.commonInfo;
-			sb.AppendFormat("state: {0}  score: {1}  coins: {2}  stage: {3}  high score: {4}", info.currentState, common.GetLastScore(), common.GetCoin(), common.GetLastStage(), common.GetHighScore()).AppendLine();
+			sb.AppendFormat("state: {0}  score: {1}  coins: {2}  stage: {3}  high score: {4}  boost: {5}", info.currentState, common.GetLastScore(), common.GetCoin(), common.GetLastStage(), common.GetHighScore(), common.GetCurrentBoostItem()).AppendLine();
 		}
 		foreach (MonoBehaviour window in Windows()) { sb.AppendLine(DescribeWindow(window)); }
 		PlayScreen(sb);
@@ -182,20 +184,50 @@ public class Host
 		List<string> sprites = window.GetComponentsInChildren<UISprite>().Where(s => !string.IsNullOrEmpty(s.spriteName))
 			.Select(s => s.name + ":" + s.spriteName).ToList();
 		if (sprites.Count > 0) { sb.Append(" | sprites: " + string.Join(" ", sprites)); }
+		// A clipped panel that has scrolled (e.g. the credits).
+		foreach (UIPanel panel in window.GetComponentsInChildren<UIPanel>().Where(p => p.clipOffset.y != 0f)) {
+			sb.AppendFormat(" | {0} scrolled: {1:F0} px", panel.name, -panel.clipOffset.y);
+		}
 		return sb.ToString();
 	}
 
 	static void PlayScreen(StringBuilder sb)
 	{
+		InGameUI_DeathScene death = UnityEngine.Object.FindObjectOfType<InGameUI_DeathScene>();
+		if (death != null && death.mAnimation.isPlaying) { sb.AppendLine("death scene: " + death.mAnimation.CurrentClipName); }
+		// In play only: from the start of a run until it is over.
+		StateManager state = UnityEngine.Object.FindObjectOfType<StateManager>();
+		GameStateInfo info = state == null ? null : (GameStateInfo)typeof(StateManager).GetField("stateInfo", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(state);
+		if (info == null || info.currentState == GameState.Init || info.currentState == GameState.GameOver) { return; }
 		GameObject character = PlayerController.charInstanceObj;
 		if (character == null || !character.activeInHierarchy) { return; }
 		Vector3 p = character.transform.localPosition;
-		sb.AppendFormat("character: ({0:F0}, {1:F0})", p.x, p.y).AppendLine();
-		foreach (GameObject go in FootholdController.InRangedItem.Distinct()) {
-			if (go == null) { continue; }
-			Item_Foothold f = go.GetComponent<Item_Foothold>();
-			Vector3 fp = go.transform.localPosition;
-			sb.AppendFormat("in reach: #{0} {1} at ({2:F0}, {3:F0})", f.GetNumber, f.GetFootholdProperty, fp.x, fp.y).AppendLine();
+		// The foothold it stands on: grounded, under its feet.
+		Item_Foothold on = Engine.SceneObjects().Where(go => go.activeInHierarchy).Select(go => go.GetComponent<Item_Foothold>())
+			.FirstOrDefault(f => f != null && f.mStateInfo.isGroundedCharacter && Vector3.Distance(f.transform.localPosition, p) < 1f);
+		Item_Character c = character.GetComponent<Item_Character>();
+		string fx = (c.fxJetpack.activeSelf ? " [jetpack]" : "") + (c.fxMagnet.activeSelf ? " [magnet]" : "");
+		int homing = UnityEngine.Object.FindObjectsOfType<InGameEffect_HomingCoin>().Length;
+		sb.AppendFormat("character: ({0:F0}, {1:F0}) {2}{3}{4}", p.x, p.y, on != null ? "on " + DescribeFoothold(on) : "in the air", fx,
+			homing > 0 ? "  coins flying home: " + homing : "").AppendLine();
+		// The background: the main picture that shows most (ChangeBackGround fades one into the other).
+		BackGroundManager bg = UnityEngine.Object.FindObjectOfType<BackGroundManager>();
+		if (bg != null) {
+			UITexture shown = bg.widgetMainA.alpha >= bg.widgetMainB.alpha ? bg.mainTextureA1 : bg.mainTextureB1;
+			sb.AppendLine("background: " + (shown.mainTexture != null ? shown.mainTexture.name : "-"));
 		}
+		foreach (GameObject go in FootholdController.InRangedItem.Distinct()) {
+			if (go == null || !go.activeInHierarchy) { continue; }
+			sb.AppendLine("in reach: " + DescribeFoothold(go.GetComponent<Item_Foothold>()));
+		}
+	}
+
+	// "#N SIDE property [item] at (x, y)": the side is the column it stands in.
+	static string DescribeFoothold(Item_Foothold f)
+	{
+		Vector3 fp = f.transform.localPosition;
+		string side = fp.x < 0 ? "left" : fp.x > 0 ? "right" : "center";
+		string item = f.coinObj.activeSelf ? " +coin" : f.jetpackObj.activeSelf ? " +jetpack" : f.magnetObj.activeSelf ? " +magnet" : "";
+		return string.Format("#{0} {1} {2}{3} at ({4:F0}, {5:F0})", f.GetNumber, side, f.GetFootholdProperty, item, fp.x, fp.y);
 	}
 }

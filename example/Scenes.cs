@@ -156,6 +156,10 @@ public static partial class Scenes
 			slowBackgroundObjs[i] = Obj("SlowBG_" + i, background).transform;
 		}
 
+		// The managers wake (and register for events) before the touch panel's TouchController:
+		// BackGroundManager and UIController must see ChangeState first (SCENES.md §2).
+		GameObject managers = Obj("Managers");
+
 		// The UI: windows, the in-game containers and the touch panel.
 		GameObject uiRoot = Obj("UI Root");
 		uiRoot.transform.localScale = Vector3.one * RootScale;
@@ -166,7 +170,6 @@ public static partial class Scenes
 		// Kept at scale 1 with its parent at the origin: it is placed by world position.
 		GameObject nextRound = Obj("InGameUI_NextRound");
 
-		GameObject managers = Obj("Managers");
 		StateManager state = Child<StateManager>(managers, "StateManager");
 
 		BackGroundManager bg = Child<BackGroundManager>(managers, "BackGroundManager");

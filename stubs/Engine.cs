@@ -184,7 +184,8 @@ namespace UnityEngine
 
 		internal static void CallMessage(Component c, string name, object arg)
 		{
-			if (!(c is MonoBehaviour) || !c.IsAlive) { return; }
+			// Behaviours: the scripts, and the engine's own that act on enable (Animation plays automatically).
+			if (!(c is Behaviour) || !c.IsAlive) { return; }
 			MethodInfo m = FindMethod(c.GetType(), name);
 			if (m == null) { return; }
 			ParameterInfo[] ps = m.GetParameters();
@@ -273,6 +274,8 @@ namespace UnityEngine
 					op.progress = 0.9f;
 				}
 			}
+			// A key pressed is down for this one frame (Input.GetKeyDown).
+			keysDown.Clear();
 		}
 
 		private static List<MonoBehaviour> Behaviours() { return Components<MonoBehaviour>(); }
@@ -579,11 +582,21 @@ namespace UnityEngine
 				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)) {
 					if (typeof(Delegate).IsAssignableFrom(f.FieldType) || f.IsInitOnly || f.IsDefined(typeof(NonSerializedAttribute))) { continue; }
 					if (!engineType && !f.IsPublic && !f.IsDefined(typeof(SerializeField))) { continue; }
+					// A plain class without [Serializable] (or a dictionary) is not serialized: the clone keeps its own.
+					if (!engineType && !Serialized(f.FieldType)) { continue; }
 					f.SetValue(to, Remap(f.GetValue(from), map));
 				}
 			}
 			Behaviour bf = from as Behaviour;
 			if (bf != null) { ((Behaviour)to).enabledValue = bf.enabledValue; }
+		}
+
+		private static bool Serialized(Type type)
+		{
+			if (type.IsArray) { return Serialized(type.GetElementType()); }
+			if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>)) { return Serialized(type.GetGenericArguments()[0]); }
+			if (type.IsValueType || type == typeof(string) || typeof(Object).IsAssignableFrom(type)) { return true; }
+			return !type.IsGenericType && type.IsDefined(typeof(SerializableAttribute), false);
 		}
 
 		private static object Remap(object value, Dictionary<Object, Object> map)

@@ -9,9 +9,11 @@ public class UIWidget : MonoBehaviour
 {
 	public int width = 100;
 	public int height = 100;
-	public float alpha = 1f;
 	public Color color = Color.white;
 	public int depth;
+
+	// As in NGUI, the alpha is the colour's own.
+	public float alpha { get { return color.a; } set { color.a = value; } }
 
 	public virtual void MakePixelPerfect() { }
 }
