@@ -30,6 +30,19 @@ public class ShapeTests
 	}
 
 	[Fact]
+	public void WindowsFitTheShape()
+	{
+		foreach (var (aspect, introScale, mainScale) in new[] { ("3:4", 1f, 0.75f), ("9:19.5", 1.4f, 1f) }) {
+			Host host = Boot(aspect);
+			DataManager.GetUserData();
+			host.Wait(6);
+			Assert.Equal(introScale, Object.FindObjectOfType<UI_Intro>().contentTransform.localScale.x, 3);
+			host.Run("key escape"); host.Run("key escape"); host.Run("key escape");
+			Assert.Equal(mainScale, Object.FindObjectOfType<UI_Main>().transform.localScale.x, 3);
+		}
+	}
+
+	[Fact]
 	public void SetResolutionFitsItsTargetsOnceOnAMobilePlayer()
 	{
 		Boot("3:4");
