@@ -1,12 +1,11 @@
 #!/usr/bin/env python3
 """Stand-in for the game's asset server (GameManager.isAssetBundle): a static file server on this
 machine. At start it makes, from the shipped tables in src/Resources/DataTables, the layout that
-AssetBundleManager.ROOT_ASSETBUNDLE_PATH asks for:
-  /ninjaboy/<Application.version>/android/AssetFileList.json   (an AssetFileListContext)
-  /ninjaboy/<Application.version>/android/datatables.bundle    (one bundle in the engine stand-in's
-                                                               own format: asset name -> text)
+AssetBundleManager.ROOT_ASSETBUNDLE_PATH (read from src/AssetBundleManager.cs) asks for with
+Application.version and "android": AssetFileList.json (an AssetFileListContext) and
+datatables.bundle (one bundle in the engine stand-in's own format: asset name -> text).
 Usage: python3 stubs/asset_server.py [--port 8000] [--version 1.0.0]"""
-import argparse, functools, http.server, json, os, tempfile
+import argparse, functools, http.server, json, os, re, tempfile
 
 ROOT = os.path.dirname(os.path.dirname(os.path.abspath(__file__)))
 TABLES = os.path.join(ROOT, 'src', 'Resources', 'DataTables')
@@ -14,7 +13,9 @@ TABLES = os.path.join(ROOT, 'src', 'Resources', 'DataTables')
 
 def make_site(version):
     site = tempfile.mkdtemp(prefix='asset-server-')
-    folder = os.path.join(site, 'ninjaboy', version, 'android')
+    with open(os.path.join(ROOT, 'src', 'AssetBundleManager.cs'), encoding='utf-8') as f:
+        layout = re.search(r'ROOT_ASSETBUNDLE_PATH = "http://\{0\}/([^"]*)/\{3\}"', f.read()).group(1)
+    folder = os.path.join(site, *layout.replace('{1}', version).replace('{2}', 'android').split('/'))
     os.makedirs(folder)
     bundle = {}
     for file in sorted(os.listdir(TABLES)):

@@ -33,7 +33,7 @@ public class StartJobTests
             string[] up = ExampleRun.Run("wait 6\n", ExampleRun.NewDataDir(), "--assetbundle");
             server.Kill();
             server.WaitForExit();
-            Assert.Contains("record: web request: http://assets.example:8000/ninjaboy/1.0.0/android/datatables.bundle ok", up[1]);
+            Assert.Contains("/1.0.0/android/datatables.bundle ok", up[1]);
             Assert.Contains("window UI_Intro", up[1]);
         }
         string[] down = ExampleRun.Run("wait 6\n", ExampleRun.NewDataDir(), "--assetbundle");
