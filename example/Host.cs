@@ -150,9 +150,8 @@ public class Host
 		sb.AppendFormat("scene: {0}  time: {1:F2} s", Engine.ActiveScene, Time.time).AppendLine();
 		GameManager manager = UnityEngine.Object.FindObjectOfType<GameManager>();
 		if (manager != null) { sb.AppendFormat("resolution: {0}", manager.currentResolution).AppendLine(); }
-		StateManager state = UnityEngine.Object.FindObjectOfType<StateManager>();
-		if (state != null && !DataManager.IsNull) {
-			GameStateInfo info = (GameStateInfo)typeof(StateManager).GetField("stateInfo", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(state);
+		GameStateInfo info = CurrentState();
+		if (info != null && !DataManager.IsNull) {
 			UserData.CommonInfo common = DataManager.GetData.commonInfo;
 			sb.AppendFormat("state: {0}  score: {1}  coins: {2}  stage: {3}  high score: {4}  boost: {5}", info.currentState, common.GetLastScore(), common.GetCoin(), common.GetLastStage(), common.GetHighScore(), common.GetCurrentBoostItem()).AppendLine();
 		}
@@ -166,6 +165,13 @@ public class Host
 		foreach (string error in Engine.Errors) { sb.AppendLine("error: " + error.Split('\n')[0]); }
 		Engine.Errors.Clear();
 		return sb.ToString();
+	}
+
+	// The state StateManager last set (it keeps it to itself).
+	static GameStateInfo CurrentState()
+	{
+		StateManager state = UnityEngine.Object.FindObjectOfType<StateManager>();
+		return state == null ? null : (GameStateInfo)typeof(StateManager).GetField("stateInfo", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(state);
 	}
 
 	static IEnumerable<MonoBehaviour> Windows()
@@ -196,8 +202,7 @@ public class Host
 		InGameUI_DeathScene death = UnityEngine.Object.FindObjectOfType<InGameUI_DeathScene>();
 		if (death != null && death.mAnimation.isPlaying) { sb.AppendLine("death scene: " + death.mAnimation.CurrentClipName); }
 		// In play only: from the start of a run until it is over.
-		StateManager state = UnityEngine.Object.FindObjectOfType<StateManager>();
-		GameStateInfo info = state == null ? null : (GameStateInfo)typeof(StateManager).GetField("stateInfo", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(state);
+		GameStateInfo info = CurrentState();
 		if (info == null || info.currentState == GameState.Init || info.currentState == GameState.GameOver) { return; }
 		GameObject character = PlayerController.charInstanceObj;
 		if (character == null || !character.activeInHierarchy) { return; }
