@@ -20,22 +20,6 @@ public static partial class Scenes
 		Prefab(PrefabName.InGameUI_ViewAds, () => BuildViewAds());
 	}
 
-	// An in-game window (not a UIMaster): kept inactive, UIController turns it on after storing it.
-	static T InGameWindow<T>(PrefabName type) where T : MonoBehaviour
-	{
-		GameObject root = Obj(type.ToString());
-		root.AddComponent<UIPanel>();
-		T window = root.AddComponent<T>();
-		root.SetActive(false);
-		return window;
-	}
-
-	// An object shown by a sprite, so that the screen names it while it is active.
-	static GameObject PlayShown(GameObject parent, string name, string spriteName, float x = 0, float y = 0)
-	{
-		return Sprite(parent, name, spriteName, x, y).gameObject;
-	}
-
 	// ---- the foothold ----
 
 	static GameObject BuildFoothold()
@@ -50,31 +34,31 @@ public static partial class Scenes
 		f.fhPropertyObj = new GameObject[count];
 		for (int i = 0; i < count; i++) {
 			string property = ((TableContext_Data.Property)i).ToString();
-			f.fhPropertyObj[i] = PlayShown(root, property, property);
+			f.fhPropertyObj[i] = Shown(root, property, property);
 			f.fhPropertyObj[i].SetActive(false);
 		}
 		Hazard(f, TableContext_Data.Property.plate_thorn);
 		FootholdSpecialTrigger broken = Hazard(f, TableContext_Data.Property.plate_brokenwood);
-		broken.valueObjs = new[] { PlayShown(broken.gameObject, "Intact", "plate_brokenwood_intact"), PlayShown(broken.gameObject, "Broken", "plate_brokenwood_broken") };
+		broken.valueObjs = new[] { Shown(broken.gameObject, "Intact", "plate_brokenwood_intact"), Shown(broken.gameObject, "Broken", "plate_brokenwood_broken") };
 		broken.valueObjs[1].SetActive(false);
 		FootholdSpecialTrigger fire = Hazard(f, TableContext_Data.Property.plate_fire);
-		fire.valueObjs = new[] { PlayShown(fire.gameObject, "FlameL", "fire_flame", -50, 20), PlayShown(fire.gameObject, "FlameR", "fire_flame", 50, 20) };
+		fire.valueObjs = new[] { Shown(fire.gameObject, "FlameL", "fire_flame", -50, 20), Shown(fire.gameObject, "FlameR", "fire_flame", 50, 20) };
 		FootholdSpecialTrigger sign = Hazard(f, TableContext_Data.Property.plate_sign);
-		sign.valueObj = PlayShown(sign.gameObject, "Flipped", "plate_sign_flipped");
+		sign.valueObj = Shown(sign.gameObject, "Flipped", "plate_sign_flipped");
 		sign.valueObj.SetActive(false);
 
 		GameObject sticky = f.fhPropertyObj[(int)TableContext_Data.Property.plate_sticky];
 		f.stickyAnim = Anim(sticky, false, Clip("foothold_sticky", 0.3f));
-		f.stickyChild = PlayShown(sticky, "StickyGoo", "plate_sticky_goo").transform;
+		f.stickyChild = Shown(sticky, "StickyGoo", "plate_sticky_goo").transform;
 
 		// The pickups: direct children (the homing start is the root plus the coin's localPosition).
-		f.coinObj = PlayShown(root, "Coin", "item_coin", 0, 70);
+		f.coinObj = Shown(root, "Coin", "item_coin", 0, 70);
 		Box(f.coinObj, 60, 60);
 		f.coinObj.AddComponent<TriggerChecker_Coin>().parentItem = f;
-		f.jetpackObj = PlayShown(root, "Jetpack", "item_jetpack", 0, 70);
+		f.jetpackObj = Shown(root, "Jetpack", "item_jetpack", 0, 70);
 		Box(f.jetpackObj, 60, 60);
 		f.jetpackObj.AddComponent<TriggerChecker_Jetpack>().parentItem = f;
-		f.magnetObj = PlayShown(root, "Magnet", "item_magnet", 0, 70);
+		f.magnetObj = Shown(root, "Magnet", "item_magnet", 0, 70);
 		Box(f.magnetObj, 60, 60);
 		f.magnetObj.AddComponent<TriggerChecker_Magnet>().parentItem = f;
 		f.coinObj.SetActive(false);
@@ -82,13 +66,13 @@ public static partial class Scenes
 		f.magnetObj.SetActive(false);
 
 		// The coin caught by hand: shown, it plays once and hides itself at the clip's end.
-		f.getCoinAnimObj = PlayShown(root, "GetCoin", "fx_get_coin", 0, 120);
+		f.getCoinAnimObj = Shown(root, "GetCoin", "fx_get_coin", 0, 120);
 		f.getCoinAnimObj.AddComponent<EventChecker_GetCoin>();
 		Anim(f.getCoinAnimObj, true, Clip("get_coin", 0.5f, "EndAnimation"));
 		f.getCoinAnimObj.SetActive(false);
 
 		f.textLabel = Label(root, "Text", 0, -40);
-		f.landingEffect = PlayShown(root, "LandingEffect", "fx_landing");
+		f.landingEffect = Shown(root, "LandingEffect", "fx_landing");
 		f.landingPosition = Obj("LandingPosition", root).transform;
 		f.characterPosition = Obj("CharacterPosition", f.landingPosition.gameObject).transform;
 		return root;
@@ -139,9 +123,9 @@ public static partial class Scenes
 		c.magnetCollider.AddComponent<Item_CharacterMagnet>();
 		c.magnetCollider.SetActive(false);
 
-		c.fxJetpack = PlayShown(root, "FxJetpack", "fx_jetpack", 0, 20);
-		c.fxMagnet = PlayShown(root, "FxMagnet", "fx_magnet", 0, 60);
-		c.fxRevive = PlayShown(root, "FxRevive", "fx_revive", 0, 60);
+		c.fxJetpack = Shown(root, "FxJetpack", "fx_jetpack", 0, 20);
+		c.fxMagnet = Shown(root, "FxMagnet", "fx_magnet", 0, 60);
+		c.fxRevive = Shown(root, "FxRevive", "fx_revive", 0, 60);
 		return root;
 	}
 
@@ -162,7 +146,7 @@ public static partial class Scenes
 	// trigger (background change), then the upper one (the banner closes).
 	static GameObject BuildNextRound()
 	{
-		InGameUI_NextRound w = InGameWindow<InGameUI_NextRound>(PrefabName.InGameUI_NextRound);
+		InGameUI_NextRound w = Window<InGameUI_NextRound>(PrefabName.InGameUI_NextRound);
 		GameObject frame = Obj("Frame", w.gameObject);
 		frame.transform.localScale = Vector3.one * RootScale;
 		w.mSprite = Sprite(frame, "Banner", "next_round");
@@ -178,16 +162,16 @@ public static partial class Scenes
 
 	static GameObject BuildInGameMain()
 	{
-		InGameUI_Main w = InGameWindow<InGameUI_Main>(PrefabName.InGameUI_Main);
+		InGameUI_Main w = Window<InGameUI_Main>(PrefabName.InGameUI_Main);
 		GameObject root = w.gameObject;
 		w.scoreLabel = Label(root, "Score", 0, 560);
 		w.highScore = Label(root, "HighScore", 0, 510);
 		w.coinLabel = Label(root, "Coins", 260, 560);
-		w.enableScoreItem = PlayShown(root, "ScoreBoost", "boost_0003", -260, 480);
+		w.enableScoreItem = Shown(root, "ScoreBoost", "boost_0003", -260, 480);
 		w.scoreItemLabel = Label(w.enableScoreItem, "ScoreBoostValue", 40, 0);
-		w.enableCoinItem = PlayShown(root, "CoinBoost", "boost_0004", 260, 480);
+		w.enableCoinItem = Shown(root, "CoinBoost", "boost_0004", 260, 480);
 		w.coinItemLabel = Label(w.enableCoinItem, "CoinBoostValue", 40, 0);
-		PlayShown(root, "PauseButton", "btn_pause", -300, 580);
+		Shown(root, "PauseButton", "btn_pause", -300, 580);
 		return root;
 	}
 
@@ -195,7 +179,7 @@ public static partial class Scenes
 	// part-way (DeathSceneSoundEvent) and calls EndAnimation at its end, all on this object.
 	static GameObject BuildDeathScene()
 	{
-		InGameUI_DeathScene w = InGameWindow<InGameUI_DeathScene>(PrefabName.InGameUI_DeathScene);
+		InGameUI_DeathScene w = Window<InGameUI_DeathScene>(PrefabName.InGameUI_DeathScene);
 		GameObject root = w.gameObject;
 		root.AddComponent<DeathSceneSoundEvent>();
 		string[] scenes = { "crusher", "furnace", "cook", "alien" };
@@ -209,13 +193,13 @@ public static partial class Scenes
 		// The character caught in the scene (the clips move it; one pair serves them all).
 		w.characterSprite = new[] { Sprite(root, "Character") };
 		w.footSprite = new[] { Sprite(root, "Foot", "", 0, -60) };
-		w.triggerObj = PlayShown(root, "Trigger", "btn_skip", 0, -500);
+		w.triggerObj = Shown(root, "Trigger", "btn_skip", 0, -500);
 		return root;
 	}
 
 	static GameObject BuildPause()
 	{
-		InGameUI_Pause w = InGameWindow<InGameUI_Pause>(PrefabName.InGameUI_Pause);
+		InGameUI_Pause w = Window<InGameUI_Pause>(PrefabName.InGameUI_Pause);
 		GameObject root = w.gameObject;
 		w.titleLabel = Label(root, "Title", 0, 560);
 		w.coinLabel = Label(root, "Coins", 260, 560);
@@ -228,7 +212,7 @@ public static partial class Scenes
 		w.questDescLabel = Label(w.questProgressingObj, "QuestDescription", 0, 60);
 		w.questProgressbar = Child<UIProgressBar>(w.questProgressingObj, "QuestProgressBar");
 		w.questProgressLabel = Label(w.questProgressbar.gameObject, "QuestProgress");
-		w.rewardCoin = PlayShown(w.questProgressingObj, "RewardCoin", "icon_coin", 0, -80);
+		w.rewardCoin = Shown(w.questProgressingObj, "RewardCoin", "icon_coin", 0, -80);
 		w.rewardCharacter = Obj("RewardCharacter", w.questProgressingObj, 0, -80);
 		w.faceSprite = Sprite(w.rewardCharacter, "RewardFace");
 		w.footSprite = Sprite(w.rewardCharacter, "RewardFoot", "", 0, -60);
@@ -239,32 +223,32 @@ public static partial class Scenes
 
 		w.bgmSprite = Sprite(root, "BGM", "", -100, -250);
 		w.sfxSprite = Sprite(root, "SFX", "", 100, -250);
-		PlayShown(root, "BackButton", "btn_back", 0, -450);
+		Shown(root, "BackButton", "btn_back", 0, -450);
 		return root;
 	}
 
 	static GameObject BuildTutorial()
 	{
-		InGameUI_Tutorial w = InGameWindow<InGameUI_Tutorial>(PrefabName.InGameUI_Tutorial);
-		w.step1Obj = PlayShown(w.gameObject, "Step1", "tutorial_touch_center", 0, -300);
+		InGameUI_Tutorial w = Window<InGameUI_Tutorial>(PrefabName.InGameUI_Tutorial);
+		w.step1Obj = Shown(w.gameObject, "Step1", "tutorial_touch_center", 0, -300);
 		w.label1 = Label(w.step1Obj, "Step1Text", 0, 100);
-		w.step2Obj = PlayShown(w.gameObject, "Step2", "tutorial_touch_right", 240, -300);
+		w.step2Obj = Shown(w.gameObject, "Step2", "tutorial_touch_right", 240, -300);
 		w.label2 = Label(w.step2Obj, "Step2Text", 0, 100);
 		return w.gameObject;
 	}
 
 	static GameObject BuildViewAds()
 	{
-		InGameUI_ViewAds w = InGameWindow<InGameUI_ViewAds>(PrefabName.InGameUI_ViewAds);
+		InGameUI_ViewAds w = Window<InGameUI_ViewAds>(PrefabName.InGameUI_ViewAds);
 		GameObject root = w.gameObject;
 		w.coinLabel = Label(root, "Coins", 260, 560);
 		w.contentLabel = Label(root, "Content", 0, 300);
 		w.countLabel = Label(root, "Countdown", 0, 150);
-		GameObject ads = PlayShown(root, "AdsButton", "btn_ads", -150, -100);
+		GameObject ads = Shown(root, "AdsButton", "btn_ads", -150, -100);
 		w.freeLabel = Label(ads, "Free");
-		GameObject coin = PlayShown(root, "CoinButton", "icon_coin", 150, -100);
+		GameObject coin = Shown(root, "CoinButton", "icon_coin", 150, -100);
 		w.priceLabel = Label(coin, "Price");
-		w.endGameObj = PlayShown(root, "EndGameButton", "btn_end_game", 0, -350);
+		w.endGameObj = Shown(root, "EndGameButton", "btn_end_game", 0, -350);
 		w.endLabel = Label(w.endGameObj, "EndGame");
 		return root;
 	}

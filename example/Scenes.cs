@@ -93,12 +93,13 @@ public static partial class Scenes
 	}
 
 	// A window prefab: kept inactive, as UIController turns it on after storing it.
-	public static T Window<T>(PrefabName type) where T : UIMaster
+	public static T Window<T>(PrefabName type) where T : MonoBehaviour
 	{
 		GameObject root = Obj(type.ToString());
 		root.AddComponent<UIPanel>();
 		T window = root.AddComponent<T>();
-		window.UIType = type;
+		UIMaster master = window as UIMaster;
+		if (master != null) { master.UIType = type; }
 		root.SetActive(false);
 		return window;
 	}

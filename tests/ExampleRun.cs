@@ -24,8 +24,8 @@ public static class ExampleRun
         return dir;
     }
 
-    // The screens printed: [0] at the start, [i] after the i-th command.
-    public static string[] Run(string commands, string dataDir, params string[] options)
+    // The built program with its --data folder and options, its standard streams redirected.
+    public static ProcessStartInfo StartInfo(string dataDir, params string[] options)
     {
         ProcessStartInfo start = new ProcessStartInfo(Environment.GetEnvironmentVariable("DOTNET_HOST_PATH") ?? "dotnet")
         {
@@ -42,6 +42,13 @@ public static class ExampleRun
         {
             start.ArgumentList.Add(option);
         }
+        return start;
+    }
+
+    // The screens printed: [0] at the start, [i] after the i-th command.
+    public static string[] Run(string commands, string dataDir, params string[] options)
+    {
+        ProcessStartInfo start = StartInfo(dataDir, options);
         using (Process process = Process.Start(start))
         {
             Task<string> errors = process.StandardError.ReadToEndAsync();

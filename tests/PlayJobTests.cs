@@ -270,18 +270,7 @@ public sealed class PlayRun : IDisposable
 
     public PlayRun(string dataDir, params string[] options)
     {
-        ProcessStartInfo start = new ProcessStartInfo(Environment.GetEnvironmentVariable("DOTNET_HOST_PATH") ?? "dotnet")
-        {
-            RedirectStandardInput = true,
-            RedirectStandardOutput = true,
-            RedirectStandardError = true,
-            UseShellExecute = false,
-            WorkingDirectory = AppContext.BaseDirectory,
-        };
-        foreach (string arg in new[] { Path.Combine(AppContext.BaseDirectory, "Example.dll"), "--data", dataDir }.Concat(options))
-        {
-            start.ArgumentList.Add(arg);
-        }
+        ProcessStartInfo start = ExampleRun.StartInfo(dataDir, options);
         process = Process.Start(start);
         process.ErrorDataReceived += (sender, e) => { };
         process.BeginErrorReadLine();
