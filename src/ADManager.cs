@@ -115,6 +115,8 @@ public class ADManager : MonoSingleton<ADManager>
 				resultCallback = HandleShowResult
 			};
 			Advertisement.Show ("rewardedVideo", options);
+		} else {
+			HandleShowResult (ShowResult.Failed);
 		}
 	}
 

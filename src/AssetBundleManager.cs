@@ -70,6 +70,9 @@ public class AssetBundleManager : MonoSingleton<AssetBundleManager>
 				currentDomain = DOMAIN_DEV;
 				currentPlatform = "android";
 			}
+			if (Application.platform == RuntimePlatform.IPhonePlayer) {
+				currentPlatform = "ios";
+			}
 
 			url = string.Format (ROOT_ASSETBUNDLE_PATH, currentDomain, Application.version, currentPlatform, MAIN_JSONFILE);
 			StartCoroutine (DownLoadAssetBundle (url));
@@ -108,7 +111,7 @@ public class AssetBundleManager : MonoSingleton<AssetBundleManager>
 		using (UnityWebRequest www = UnityWebRequest.Get (url)) {
 			yield return www.SendWebRequest ();
 
-			if (www.isNetworkError) {
+			if (www.isNetworkError || www.isHttpError) {
 				is_success = false;
 			} else {
 				list_context = JsonConvert.DeserializeObject<AssetFileListContext> (www.downloadHandler.text);
@@ -131,6 +134,7 @@ public class AssetBundleManager : MonoSingleton<AssetBundleManager>
 			yield return www.SendWebRequest ();
 
 			if (www.isNetworkError) {
+				is_success = false;
 			} else {
 				AssetBundle tableAssetBundle = ((DownloadHandlerAssetBundle)www.downloadHandler).assetBundle;
 				if (tableAssetBundle != null) {

@@ -315,7 +315,6 @@ public class AudioManager : EventSingleton<AudioManager>
 						instanceAudioSource[i].mCoroutine = null;
 					}
 				}
-				break;
 			}
 		}
 	}

@@ -535,7 +535,7 @@ public class BackGroundManager : EventSingleton<BackGroundManager> {
 		UIWidget mainFadeIn = null;
 
 		if (enableStage % 2 == 0) {
-			if(1 < enableStage && enableStage < bgAList.Length ){
+			if(1 < enableStage && enableStage <= bgAList.Length ){
 				mainTextureA1.mainTexture = bgAList[enableStage-2];
 				mainTextureA2.mainTexture = bgBList[enableStage-2];
 
@@ -549,7 +549,7 @@ public class BackGroundManager : EventSingleton<BackGroundManager> {
 
 		}
 		else{
-			if( 1< enableStage && enableStage < bgAList.Length){
+			if( 1< enableStage && enableStage <= bgAList.Length){
 				mainTextureA1.mainTexture = bgAList[enableStage-1];
 				mainTextureA2.mainTexture = bgBList[enableStage-1];
 

@@ -689,7 +689,7 @@ public class FootholdController : GameEventHandler
 		if( playerGroundedNumber >= 0 )
 		{
 			int initNumber = playerGroundedNumber + 1;
-			while( true )
+			while( initNumber < currentCreateItemNumber )
 			{
 				for ( int i = 0; i < footholdItems.Count; i++ )
 				{
@@ -898,6 +898,11 @@ public class FootholdController : GameEventHandler
 			{
 				break;
 			}
+		}
+		if( targetObject == null )
+		{ // No foothold to land on: no auto jump, and touches come back.
+			NJUtil.SendGameEvent( GameEventType.Auto_Jump, null, false, 0, Item_Character.JumpType.Normal );
+			return;
 		}
 		
 		TouchPosition sideType						= TouchPosition.Center;

@@ -728,13 +728,12 @@ public class Item_Character : GameEventHandler
                     target.SetGrounded(this.transform);
                     this.isStickyFoothold = target.GetFootholdProperty == TableContext_Data.Property.plate_sticky;
                     this.stickyFoothold_originPos = this.transform.localPosition;
+                    Item_Character.currentGroundedItem = target;
                     
                     if (Item_Character.currentGroundedItem.IsMoveFoothold)
                     {
                         this.StartCoroutine("MoveWithFoothold");
                     }
-
-                    Item_Character.currentGroundedItem = target;
 
                     NJUtil.SendGameEvent(GameEventType.OnGroundedCharacter, null, 
 						Item_Character.currentGroundedItem.GetNumber);
@@ -791,6 +790,7 @@ public class Item_Character : GameEventHandler
 					    this.isFirstMoveEnd = true;
 					    Item_Character.currentGroundedItem = target;
 
+					    this.fxJetpack.SetActive(false);
 					    this.StopCoroutine("ExcuteJump");
 					    this.StartCoroutine("AdjustLandingPoint");
                     }

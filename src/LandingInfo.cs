@@ -579,7 +579,7 @@ public class UIController : GameEventHandler
 	{
 		for (int i = 0; i < blurs.Length; i++)
 		{
-			blurs[i].enabled = false;
+			blurs[i].enabled = isEnable;
 		}
 		shadowObj.SetActive(isEnable);
 	}

@@ -79,7 +79,7 @@ public class PwSetResolution : MonoBehaviour {
                 tmpScale = new Vector3(scaleValue4, scaleValue4, scaleValue4);
                 break;
             case ResolutionType.resolution_9v19_5:
-            var scaleValue5 = 1.218f;
+            var scaleValue5 = 1.21875f;
                 tmpScale = new Vector3(scaleValue5, scaleValue5, scaleValue5);
                 break;
         }

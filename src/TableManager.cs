@@ -539,7 +539,7 @@ public class TableManager : MonoSingleton<TableManager>
         {
             if (stage == data_table.set_foothold_list[i].stage)
             {
-                if (data_table.set_foothold_list[i].tile_count_min < stage)
+                if (data_table.set_foothold_list[i].tile_count_min < index)
                 {
                     index = data_table.set_foothold_list[i].tile_count_min;
                 }

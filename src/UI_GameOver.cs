@@ -204,14 +204,16 @@ public class UI_GameOver : UIMaster {
             }
         }
 
-        DataManager.GetData.achievementInfo.UpdateData(MonoSingleton<TableManager>.Instance.GetData().achievement_list, UserActionType.GSCORE, DataManager.GetData.commonInfo.GetLastScore());
-        DataManager.GetData.achievementInfo.UpdateData(MonoSingleton<TableManager>.Instance.GetData().achievement_list, UserActionType.ASCORE, DataManager.GetData.commonInfo.GetLastScore());
-        DataManager.GetData.achievementInfo.UpdateData(MonoSingleton<TableManager>.Instance.GetData().achievement_list, UserActionType.GCOIN, DataManager.GetData.commonInfo.GetLastCoin());
-        DataManager.GetData.achievementInfo.UpdateData(MonoSingleton<TableManager>.Instance.GetData().achievement_list, UserActionType.ACOIN, DataManager.GetData.commonInfo.GetLastCoin());
-        DataManager.GetData.achievementInfo.UpdateData(MonoSingleton<TableManager>.Instance.GetData().achievement_list, UserActionType.CHAR, DataManager.GetData.characterInfo.currentCharacter);
-        DataManager.GetData.achievementInfo.UpdateData(MonoSingleton<TableManager>.Instance.GetData().achievement_list, UserActionType.PLAY, 1);
+        if (isFirstOpen) {
+            DataManager.GetData.achievementInfo.UpdateData(MonoSingleton<TableManager>.Instance.GetData().achievement_list, UserActionType.GSCORE, DataManager.GetData.commonInfo.GetLastScore());
+            DataManager.GetData.achievementInfo.UpdateData(MonoSingleton<TableManager>.Instance.GetData().achievement_list, UserActionType.ASCORE, DataManager.GetData.commonInfo.GetLastScore());
+            DataManager.GetData.achievementInfo.UpdateData(MonoSingleton<TableManager>.Instance.GetData().achievement_list, UserActionType.GCOIN, DataManager.GetData.commonInfo.GetLastCoin());
+            DataManager.GetData.achievementInfo.UpdateData(MonoSingleton<TableManager>.Instance.GetData().achievement_list, UserActionType.ACOIN, DataManager.GetData.commonInfo.GetLastCoin());
+            DataManager.GetData.achievementInfo.UpdateData(MonoSingleton<TableManager>.Instance.GetData().achievement_list, UserActionType.CHAR, DataManager.GetData.characterInfo.currentCharacter);
+            DataManager.GetData.achievementInfo.UpdateData(MonoSingleton<TableManager>.Instance.GetData().achievement_list, UserActionType.PLAY, 1);
 
-        EventSingleton<GameServiceManager>.Instance.UpdateLeaderBoardScore(DataManager.GetData.commonInfo.GetLastScore());
+            EventSingleton<GameServiceManager>.Instance.UpdateLeaderBoardScore(DataManager.GetData.commonInfo.GetLastScore());
+        }
     }
 
     IEnumerator MainAnimation() {

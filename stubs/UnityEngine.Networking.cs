@@ -80,14 +80,14 @@ namespace UnityEngine.Networking
 				using (HttpResponseMessage response = client.GetAsync(url).GetAwaiter().GetResult()) {
 					responseCode = (long)response.StatusCode;
 					isHttpError = !response.IsSuccessStatusCode;
-					isNetworkError = isHttpError;
-					if (!isHttpError) { downloadHandler.data = response.Content.ReadAsByteArrayAsync().GetAwaiter().GetResult(); }
+					// As in Unity: an error status is no network error, and its body is kept (a bundle has none).
+					if (!isHttpError || !(downloadHandler is DownloadHandlerAssetBundle)) { downloadHandler.data = response.Content.ReadAsByteArrayAsync().GetAwaiter().GetResult(); }
 				}
 			} catch (Exception e) {
 				isNetworkError = true;
 				error = e.Message;
 			}
-			StandIns.Record.Add("web request: " + url + (isNetworkError ? " failed" : " ok"));
+			StandIns.Record.Add("web request: " + url + (isNetworkError || isHttpError ? " failed" : " ok"));
 			return new UnityWebRequestAsyncOperation { webRequest = this, isDone = true, progress = 1f };
 		}
 

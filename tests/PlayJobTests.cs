@@ -71,6 +71,7 @@ public class PlayJobTests
             p.Play(s => Regex.IsMatch(s, "on #3[0-9] "));   // footholds 0-29 left below and came back on top
             p.Play(s => s.Contains("stage: 6 "));
             Assert.Contains("sounds: BGM_2", p.Screen);
+            p.Play(s => s.Contains("background: bg_stage8_a"));   // the last stage's picture shows too
 
             p.WaitFor("state: GameOver ");                  // the camera climbs past the character (revived once)
         }
@@ -196,7 +197,9 @@ public class PlayJobTests
 
             p.Do("click UI_GameOver.OnClickButton_Shop");
             Assert.Contains("window UI_Currency:", p.Screen);
-            p.Do("key escape\nclick UI_GameOver.OnClickButton_Play\nwait 2");
+            p.Do("key escape");
+            Assert.DoesNotContain("record: score:", p.Screen);         // the result is shown again, not counted again
+            p.Do("click UI_GameOver.OnClickButton_Play\nwait 2");
             Assert.Contains("state: InPlay_Idle ", p.Screen);
             p.Do("tap left\nwait 1.5\nwait 3");
             Assert.Contains("death scene: gameover_crusher", string.Join("\n", p.Screens.Skip(p.Screens.Count - 2)));

@@ -1,10 +1,15 @@
 /*
  * The start's jobs (JOBS.md 1, 2, 21, 22, 23), walked through the example as a player would.
- * s[i] is the screen after the i-th command.
+ * s[i] is the screen after the i-th command. The sound manager's stop is checked in-process.
  */
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading.Tasks;
+using UnityEngine;
 using Xunit;
 
 public class StartJobTests
@@ -39,6 +44,29 @@ public class StartJobTests
         string[] down = ExampleRun.Run("wait 6\n", ExampleRun.NewDataDir(), "--assetbundle");
         Assert.Contains("AssetFileList.json failed", down[1]);
         Assert.Contains("scene: Title", down[1]);
+
+        // A server that answers the file list with "not found", then one that drops the bundle's connection.
+        Func<string, string, string> answer = (status, body) =>
+            "HTTP/1.1 " + status + "\r\nContent-Length: " + body.Length + "\r\nConnection: close\r\n\r\n" + body;
+        string[] answers = { answer("404 Not Found", "<html>Not Found</html>"),
+            answer("200 OK", "{\"datatable\": [{\"version\": 1, \"assetname\": \"datatables\", \"uri\": \"datatables.bundle\"}]}"), "" };
+        TcpListener listener = new TcpListener(IPAddress.Any, 8000);
+        listener.Start();
+        Task.Run(() => {
+            for (int i = 0; ; i++) {            // (the client tries a dropped request again: dropped too)
+                using (TcpClient client = listener.AcceptTcpClient()) {
+                    client.GetStream().Read(new byte[4096]);
+                    client.GetStream().Write(System.Text.Encoding.ASCII.GetBytes(answers[Math.Min(i, 2)]));
+                }
+            }
+        });
+        foreach (string failed in new[] { "AssetFileList.json failed", "datatables.bundle failed" }) {
+            string[] s = ExampleRun.Run("wait 6\n", ExampleRun.NewDataDir(), "--assetbundle");
+            Assert.Contains(failed, s[1]);
+            Assert.Contains("scene: Title", s[1]);
+            Assert.DoesNotContain("error:", s[1]);
+        }
+        listener.Stop();
     }
 
     [Fact]
@@ -70,5 +98,17 @@ public class StartJobTests
         Assert.Contains("sounds: -", s[6]);
         s = ExampleRun.Run("wait 6\n", dir);
         Assert.DoesNotContain("BGM_3", s[1]);
+    }
+
+    [Fact]
+    public void Job23_AStopSilencesEverySourceOfThatSound()
+    {
+        GameFixture.LoadTables();
+        NJUtil.SendGameEvent(GameEventType.PlaySound, "SFX_30");
+        NJUtil.SendGameEvent(GameEventType.PlaySound, "SFX_30");
+        AudioSource[] sources = AudioManager.Instance.GetComponents<AudioSource>();
+        Assert.Equal(2, sources.Count(a => a.isPlaying));
+        NJUtil.SendGameEvent(GameEventType.StopSound, "SFX_30");
+        Assert.DoesNotContain(sources, a => a.isPlaying);
     }
 }

@@ -46,6 +46,7 @@ public class TableManagerTests
         Assert.Equal(2, tables.GetSetFootholdNodes(16).stage);
         Assert.Equal(8, tables.GetSetFootholdNodes(106).stage);
         Assert.Equal(8, tables.GetSetFootholdNodes(200000).stage);
+        Assert.Equal(16, tables.GetStageFoothold(2));
     }
 
     [Fact]
