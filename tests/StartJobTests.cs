@@ -60,13 +60,16 @@ public class StartJobTests
                 }
             }
         });
-        foreach (string failed in new[] { "AssetFileList.json failed", "datatables.bundle failed" }) {
-            string[] s = ExampleRun.Run("wait 6\n", ExampleRun.NewDataDir(), "--assetbundle");
-            Assert.Contains(failed, s[1]);
-            Assert.Contains("scene: Title", s[1]);
-            Assert.DoesNotContain("error:", s[1]);
+        try {
+            foreach (string failed in new[] { "AssetFileList.json failed", "datatables.bundle failed" }) {
+                string[] s = ExampleRun.Run("wait 6\n", ExampleRun.NewDataDir(), "--assetbundle");
+                Assert.Contains(failed, s[1]);
+                Assert.Contains("scene: Title", s[1]);
+                Assert.DoesNotContain("error:", s[1]);
+            }
+        } finally {
+            listener.Stop();
         }
-        listener.Stop();
     }
 
     [Fact]
