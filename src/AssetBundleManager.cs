@@ -81,12 +81,12 @@ public class AssetBundleManager : MonoSingleton<AssetBundleManager>
 			UnityEngine.Object[] tables = Resources.LoadAll ("DataTables");
 			if ((tables != null) && (tables.Length == dataTableNameList.Count)) {
 				for (int i = 0; i < tables.Length; i++) {
-					TextAsset a = tables [i] as TextAsset;
-					if ((a != null) && dataTableNameList.Contains (a.name)) {
-						string target_name = a.name.Replace (".xlsx", "_xlsx");
+					TextAsset text_asset = tables [i] as TextAsset;
+					if ((text_asset != null) && dataTableNameList.Contains (text_asset.name)) {
+						string target_name = text_asset.name.Replace (".xlsx", "_xlsx");
 						DataTableList type = (DataTableList)(System.Enum.Parse (typeof(DataTableList), target_name));
 						if (assetBundleTableDict.ContainsKey (type) == false) {
-							assetBundleTableDict.Add (type, a);
+							assetBundleTableDict.Add (type, text_asset);
 						} else {
 						}
 					} else {

@@ -56,9 +56,8 @@ public class AudioManager : EventSingleton<AudioManager>
 		}
 		set
 		{
-			bool flag = value;
-			NJUtil.PlayerPrefs_Set(PlayerPrefsKey.BGM_Status, flag);
-			if (flag)
+			NJUtil.PlayerPrefs_Set(PlayerPrefsKey.BGM_Status, value);
+			if (value)
 			{
 				if (!string.IsNullOrEmpty(currentBGMName))
 				{
@@ -80,8 +79,7 @@ public class AudioManager : EventSingleton<AudioManager>
 		}
 		set
 		{
-			bool isPlaying = value;
-			NJUtil.PlayerPrefs_Set(PlayerPrefsKey.SFX_Status, isPlaying);
+			NJUtil.PlayerPrefs_Set(PlayerPrefsKey.SFX_Status, value);
 		}
 	}
 
@@ -125,8 +123,8 @@ public class AudioManager : EventSingleton<AudioManager>
 			break;
 		case GameEventType.Next_Stage:
 		{
-			int num = ge.ReadInt();
-			if (currentBGMName == "BGM_1" && num > 5)
+			int stage = ge.ReadInt();
+			if (currentBGMName == "BGM_1" && stage > 5)
 			{
 				currentBGMName = "BGM_2";
 				SetSound(currentBGMName);
@@ -147,23 +145,23 @@ public class AudioManager : EventSingleton<AudioManager>
 			break;
 		case GameEventType.PlaySound:
 		{
-			string text = ge.ReadString();
-			if (text == "BGM_3")
+			string soundName = ge.ReadString();
+			if (soundName == "BGM_3")
 			{
-				currentBGMName = text;
+				currentBGMName = soundName;
 			}
-			if (!string.IsNullOrEmpty(text))
+			if (!string.IsNullOrEmpty(soundName))
 			{
-				SetSound(text);
+				SetSound(soundName);
 			}
 			break;
 		}
 		case GameEventType.StopSound:
 		{
-			string text = ge.ReadString();
-			if (!string.IsNullOrEmpty(text))
+			string soundName = ge.ReadString();
+			if (!string.IsNullOrEmpty(soundName))
 			{
-				StopSound(text);
+				StopSound(soundName);
 			}
 			break;
 		}
@@ -209,8 +207,8 @@ public class AudioManager : EventSingleton<AudioManager>
 		}
 		BasicSoundInfo basicSoundInfo = new BasicSoundInfo();
 		basicSoundInfo.mSoundData = _soundListTable;
-		bool flag = MonoSingleton<AssetBundleManager>.Instance.Load_Audio(_soundListTable, ref basicSoundInfo);
-		if (basicSoundInfo.mAudioClip != null && flag)
+		bool isLoaded = MonoSingleton<AssetBundleManager>.Instance.Load_Audio(_soundListTable, ref basicSoundInfo);
+		if (basicSoundInfo.mAudioClip != null && isLoaded)
 		{
 			string sound_name = _soundListTable.sound_name;
 			if (!soundDict.ContainsKey(sound_name))
@@ -286,9 +284,9 @@ public class AudioManager : EventSingleton<AudioManager>
 	private IEnumerator LoopSound(int sourceListIndex)
 	{
 		AudioSourceInfo _info = instanceAudioSource[sourceListIndex];
-		BasicSoundInfo mBasicSoundInfo = _info.mBasicSoundInfo;
-		float delay = Random.Range(mBasicSoundInfo.mSoundData.ran_min, mBasicSoundInfo.mSoundData.ran_max);
-		mBasicSoundInfo = null;
+		BasicSoundInfo soundInfo = _info.mBasicSoundInfo;
+		float delay = Random.Range(soundInfo.mSoundData.ran_min, soundInfo.mSoundData.ran_max);
+		soundInfo = null;
 		_info.mAudioSource.Play();
 		yield return new WaitForSecondsRealtime(delay);
 		_info.mAudioSource.Stop();

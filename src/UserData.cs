@@ -322,9 +322,8 @@ public class UserData
                 string[] userActionType = Enum.GetNames(typeof(UserActionType));
                 for (int i = 0; i < userActionType.Length; i++)
                 {
-                    var userData = (UserActionType)System.Enum.Parse(typeof(UserActionType), userActionType[i]);
-                    AchevementData data2 = new AchevementData();
-                    achievementData.Add(userData, data2);
+                    var actionType = (UserActionType)System.Enum.Parse(typeof(UserActionType), userActionType[i]);
+                    achievementData.Add(actionType, new AchevementData());
                 }
 
                 for (int i = 0; i < data.achievement_list.Count; i++)
