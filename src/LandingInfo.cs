@@ -17,7 +17,7 @@ public class PlayerController : GameEventHandler
 	}
 	public override void OnDestroy()
     {
-		UnregisterGameEvent((GameEventHandler)null);
+		UnregisterGameEvent();
 		base.OnDestroy();
 	}
 	public override void HandleGameEvent(GameEvent ge)
@@ -56,7 +56,7 @@ public class PlayerController : GameEventHandler
 		charInstanceObj.GetComponent<Item_Character>().ResetPosition(characterPosition.transform.localPosition);
 		if (isNewCharacter)
 		{
-			NJUtil.SendGameEvent(GameEventType.Create_CharacterItem, (System.Action)null);
+			NJUtil.SendGameEvent(GameEventType.Create_CharacterItem, null);
 		}
 	}
 	private void StartJump(TouchPosition tp, float xPos)
@@ -172,7 +172,7 @@ public class TouchController : GameEventHandler
 
 	public override void OnDestroy()
     {
-		UnregisterGameEvent((GameEventHandler)null);
+		UnregisterGameEvent();
 		base.OnDestroy();
 	}
 	public override void HandleGameEvent(GameEvent ge)
@@ -192,11 +192,11 @@ public class TouchController : GameEventHandler
 							TableContext_Data.Boost_Node boost = MonoSingleton<TableManager>.Instance.GetData().boost_list.Find((TableContext_Data.Boost_Node item) => item.idx == usedItemIndex);
 							if (boost.boost_type == TableContext_Data.Boost_Node.BoostType.JETPACK)
 							{
-								NJUtil.SendGameEvent(GameEventType.Enable_JetPack, (System.Action)null);
+								NJUtil.SendGameEvent(GameEventType.Enable_JetPack, null);
 							}
 							else if (boost.boost_type == TableContext_Data.Boost_Node.BoostType.MAGNET)
 							{
-								NJUtil.SendGameEvent(GameEventType.Enable_Magnetic, (System.Action)null);
+								NJUtil.SendGameEvent(GameEventType.Enable_Magnetic, null);
 								isEnableTouch = true;
 							}
 							else
@@ -283,7 +283,7 @@ public class TouchController : GameEventHandler
     {
 		if (isEnableTouch)
 		{
-			NJUtil.SendGameEvent(GameEventType.Touched, (System.Action)null, new object[] { TouchPosition.Left, CommonInfo.LEFT_POSITION });
+			NJUtil.SendGameEvent(GameEventType.Touched, null, TouchPosition.Left, CommonInfo.LEFT_POSITION);
 		}
 	}
 
@@ -291,7 +291,7 @@ public class TouchController : GameEventHandler
     {
 		if (isEnableTouch)
 		{
-			NJUtil.SendGameEvent(GameEventType.Touched, (System.Action)null, new object[] { TouchPosition.Center, 0 });
+			NJUtil.SendGameEvent(GameEventType.Touched, null, TouchPosition.Center, 0);
 		}
 	}
 
@@ -299,7 +299,7 @@ public class TouchController : GameEventHandler
     {
 		if (isEnableTouch)
 		{
-			NJUtil.SendGameEvent(GameEventType.Touched, (System.Action)null, new object[] { TouchPosition.Right, CommonInfo.RIGHT_POSITION });
+			NJUtil.SendGameEvent(GameEventType.Touched, null, TouchPosition.Right, CommonInfo.RIGHT_POSITION);
 		}
 	}
 }
@@ -351,12 +351,12 @@ public class UIController : GameEventHandler
 	private System.Collections.IEnumerator Start()
 	{
 		touchedPanel.SetActive(false);
-		NJUtil.SendGameEvent(GameEventType.PlaySound, (System.Action)null, new object[] { "SFX_7" });
+		NJUtil.SendGameEvent(GameEventType.PlaySound, null, "SFX_7");
 		GetObject(PrefabName.UI_Title).SetActive(true);
 		EventSingleton<GameServiceManager>.Instance.Login((bool isSuccess) => { });
 		yield return new UnityEngine.WaitForSeconds(5f);
 		GetObject(PrefabName.UI_Title).SetActive(false);
-		NJUtil.SendGameEvent(GameEventType.PlaySound, (System.Action)null, new object[] { "BGM_3" });
+		NJUtil.SendGameEvent(GameEventType.PlaySound, null, "BGM_3");
 		if (DataManager.GetData.commonInfo.GetViewIntro())
 		{
 			GetObject(PrefabName.UI_Intro).SetActive(true);
@@ -367,7 +367,7 @@ public class UIController : GameEventHandler
 			isIntroEnd = true;
 		}
 		yield return null;
-		NJUtil.SendGameEvent(GameEventType.OnView_Main, (System.Action)null);
+		NJUtil.SendGameEvent(GameEventType.OnView_Main, null);
     }
 
 	private void Update()
@@ -376,7 +376,7 @@ public class UIController : GameEventHandler
 		{
 			if (UnityEngine.Input.GetKeyDown(UnityEngine.KeyCode.Escape))
 			{
-				NJUtil.SendGameEvent(GameEventType.Intro_Escape, (System.Action)null);
+				NJUtil.SendGameEvent(GameEventType.Intro_Escape, null);
 			}
 			return;
 		}
@@ -394,18 +394,18 @@ public class UIController : GameEventHandler
 				if (currentState == GameState.InPlay_Idle || currentState == GameState.InPlay_Jumping)
 				{
 					bool isPause = UnityEngine.Time.timeScale != 0f;
-					NJUtil.SendGameEvent(GameEventType.InGame_Pause, (System.Action)null, new object[] { isPause });
+					NJUtil.SendGameEvent(GameEventType.InGame_Pause, null, isPause);
 				}
 			}
 			else
 			{
-				NJUtil.SendGameEvent(GameEventType.Choose_Revive, (System.Action)null, new object[] { false });
+				NJUtil.SendGameEvent(GameEventType.Choose_Revive, null, false);
 			}
 		}
 	}
 	public override void OnDestroy()
 	{
-		UnregisterGameEvent((GameEventHandler)null);
+		UnregisterGameEvent();
 		base.OnDestroy();
 	}
 	public override void HandleGameEvent(GameEvent ge)
@@ -421,13 +421,13 @@ public class UIController : GameEventHandler
 					{
 						if (isIntroEnd)
 						{
-							NJUtil.SendGameEvent(GameEventType.PlaySound, (System.Action)null, new object[] { "BGM_3" });
+							NJUtil.SendGameEvent(GameEventType.PlaySound, null, "BGM_3");
 							ViewUI(PrefabName.UI_Main);
 						}
 					}
 					else
 					{
-						NJUtil.SendGameEvent(GameEventType.PlaySound, (System.Action)null, new object[] { "BGM_3" });
+						NJUtil.SendGameEvent(GameEventType.PlaySound, null, "BGM_3");
 					}
 				}
 				if (currentState == GameState.Ready)
@@ -514,7 +514,7 @@ public class UIController : GameEventHandler
 						{
 							if (hasReviveBoost && !isReviveItem)
 							{
-								NJUtil.SendGameEvent(GameEventType.Resurrection_Character, (System.Action)null);
+								NJUtil.SendGameEvent(GameEventType.Resurrection_Character, null);
 								isReviveItem = true;
 							}
 							else if (!isRetryGame)
@@ -525,17 +525,17 @@ public class UIController : GameEventHandler
 							}
 							else
 							{
-								NJUtil.SendGameEvent(GameEventType.Request_GameOver, (System.Action)null);
+								NJUtil.SendGameEvent(GameEventType.Request_GameOver, null);
 							}
 						}
 						else
 						{
-							NJUtil.SendGameEvent(GameEventType.Request_GameOver, (System.Action)null);
+							NJUtil.SendGameEvent(GameEventType.Request_GameOver, null);
 						}
 					}
 					else
 					{
-						NJUtil.SendGameEvent(GameEventType.Request_GameOver, (System.Action)null);
+						NJUtil.SendGameEvent(GameEventType.Request_GameOver, null);
 					}
 				}
 				break;
@@ -547,11 +547,11 @@ public class UIController : GameEventHandler
 				{
 					GetObject(PrefabName.InGameUI_Main).SetActive(true);
 					isRetryGame = true;
-					NJUtil.SendGameEvent(GameEventType.Resurrection_Character, (System.Action)null);
+					NJUtil.SendGameEvent(GameEventType.Resurrection_Character, null);
 				}
 				else
 				{
-					NJUtil.SendGameEvent(GameEventType.Request_GameOver, (System.Action)null);
+					NJUtil.SendGameEvent(GameEventType.Request_GameOver, null);
 				}
 				break;
 			case GameEventType.InGame_Pause:
@@ -589,11 +589,11 @@ public class UIController : GameEventHandler
 		{
 			System.Reflection.FieldInfo[] fields = GetType().GetFields();
 			UnityEngine.GameObject parent = null;
-			for (int num = 0; num < fields.Length; num++)
+			for (int i = 0; i < fields.Length; i++)
 			{
-				if (_name.ToString().Equals(fields[num].Name))
+				if (_name.ToString().Equals(fields[i].Name))
 				{
-					parent = fields[num].GetValue(this) as UnityEngine.GameObject;
+					parent = fields[i].GetValue(this) as UnityEngine.GameObject;
 					break;
 				}
 			}
@@ -722,22 +722,22 @@ public class DeathSceneSoundEvent : UnityEngine.MonoBehaviour
 	public DeathSceneSoundEvent() { }
 	public void CrusherSound()
 	{
-		NJUtil.SendGameEvent(GameEventType.PlaySound, (System.Action)null, new object[] { "SFX_23" });
+		NJUtil.SendGameEvent(GameEventType.PlaySound, null, "SFX_23");
 	}
 
 	public void FurnaceSound()
 	{
-		NJUtil.SendGameEvent(GameEventType.PlaySound, (System.Action)null, new object[] { "SFX_24" });
+		NJUtil.SendGameEvent(GameEventType.PlaySound, null, "SFX_24");
 	}
 
 	public void CookSound()
 	{
-		NJUtil.SendGameEvent(GameEventType.PlaySound, (System.Action)null, new object[] { "SFX_25" });
+		NJUtil.SendGameEvent(GameEventType.PlaySound, null, "SFX_25");
 	}
 
 	public void AlienSound()
 	{
-		NJUtil.SendGameEvent(GameEventType.PlaySound, (System.Action)null, new object[] { "SFX_26" });
+		NJUtil.SendGameEvent(GameEventType.PlaySound, null, "SFX_26");
 	}
 }
 
@@ -773,7 +773,7 @@ public class InGameEffect_HomingCoin : UnityEngine.MonoBehaviour
 		if (!mInfo.isHit)
 		{
 			mInfo.isHit = true;
-			NJUtil.SendGameEvent(GameEventType.HittheHomingCoin, (System.Action)null, new object[] { mInfo.uniqueIndex });
+			NJUtil.SendGameEvent(GameEventType.HittheHomingCoin, null, mInfo.uniqueIndex);
 			gameObject.SetActive(false);
 		}
 	}
@@ -801,7 +801,7 @@ public class InGameEffect_HomingCoin : UnityEngine.MonoBehaviour
 		if (other.CompareTag(TagNames.Character.ToString()) && !mInfo.isHit)
 		{
 			mInfo.isHit = true;
-			NJUtil.SendGameEvent(GameEventType.HittheHomingCoin, (System.Action)null, new object[] { mInfo.uniqueIndex });
+			NJUtil.SendGameEvent(GameEventType.HittheHomingCoin, null, mInfo.uniqueIndex);
 			gameObject.SetActive(false);
 		}
 	}
