@@ -907,7 +907,7 @@ public class FootholdController : GameEventHandler
 		
 		TouchPosition sideType						= TouchPosition.Center;
 		float xPos									= 0.0f;
-		switch( targetObject.GetComponent< Item_Foothold >().GetSpawnPosition )
+		switch( targetObject.GetSpawnPosition )
 		{
 			case TableContext_Data.SpawnPosition.LEFT:
 				sideType							= TouchPosition.Left;
@@ -938,7 +938,7 @@ public class FootholdController : GameEventHandler
 			item.PlayerJumped();
 		}
 		Item_Character charCs = PlayerController.charInstanceObj.GetComponent<Item_Character>( );
-		charCs.Jump( _type, sideType, xPos,  targetObject.GetComponent< Item_Foothold >().GetLandingPosition, targetObject.GetComponent< Item_Foothold >() );
+		charCs.Jump( _type, sideType, xPos,  targetObject.GetLandingPosition, targetObject );
 
         DataManager.GetData.commonInfo.InGameAddScore(passCount);
 	}
@@ -973,7 +973,7 @@ public class FootholdController : GameEventHandler
 				{
 					if ((cache.GetFootholdProperty == TableContext_Data.Property.plate_spring) || (cache.GetFootholdProperty == TableContext_Data.Property.plate_trampoline))
 					{
-						targetObject	= list[ i ].GetComponent< Item_Foothold >();
+						targetObject	= cache;
 						break;
 					}
 				}
@@ -985,7 +985,7 @@ public class FootholdController : GameEventHandler
 				{
 					if ((cache.GetFootholdProperty == TableContext_Data.Property.plate_spring) || (cache.GetFootholdProperty == TableContext_Data.Property.plate_trampoline))
 					{
-						targetObject	= list[ i ].GetComponent< Item_Foothold >();
+						targetObject	= cache;
 						break;
 					}
 				}

@@ -279,7 +279,7 @@ public class FootholdSpecialTrigger : GameEventHandler
 	/// is clamped so the last frame lands exactly on the end scale, and the equality test then ends
 	/// the loop.
 	/// </summary>
-	IEnumerator FireSizeChange(Transform _obj, bool isOn)
+	IEnumerator FireSizeChange(Transform fireTransform, bool isOn)
 	{
 		float maxValue = fireSizeChangeTime;
 		float stackValue = 0;
@@ -291,7 +291,7 @@ public class FootholdSpecialTrigger : GameEventHandler
 			{
 				stackValue = maxValue;
 			}
-			_obj.localScale = Vector3.Lerp(startValue, endValue, stackValue / maxValue);
+			fireTransform.localScale = Vector3.Lerp(startValue, endValue, stackValue / maxValue);
 
 			if (stackValue == maxValue)
 			{
@@ -311,8 +311,8 @@ public class FootholdSpecialTrigger : GameEventHandler
 	/// </summary>
 	IEnumerator SignTimeChecker()
 	{
-		float reverseTime = 0f;
-		MonoSingleton<TableManager>.Instance.GetConstraints("sign_reverse_time", ref reverseTime, 1f);
+		float signReverseTime = 0f;
+		MonoSingleton<TableManager>.Instance.GetConstraints("sign_reverse_time", ref signReverseTime, 1f);
 		float stackTime = 0f;
 		bool isSignOff = false;
 		while (true)
@@ -350,9 +350,9 @@ public class FootholdSpecialTrigger : GameEventHandler
 			}
 			// The first frame drives stackTime below zero, so the sign enters its isSignOff phase
 			// after one frame.
-			if (isSignOff && stackTime >= reverseTime)
+			if (isSignOff && stackTime >= signReverseTime)
 			{
-				stackTime = reverseTime;
+				stackTime = signReverseTime;
 				isSignOff = false;
 			}
 			else if (!isSignOff && stackTime <= 0)

@@ -345,10 +345,10 @@ public class Item_Foothold : GameEventHandler
 				// The dead-zone line is the world height of the UIAnchor child. The foothold is
 				// retired only once its own world y is at or below that line.
 				Transform deadZone = other.GetComponentInChildren<UIAnchor>(true).transform;
-				float mTY = transform.position.y;
-				float gTY = deadZone.position.y;
+				float footholdY = transform.position.y;
+				float deadZoneY = deadZone.position.y;
 
-				if (mTY <= gTY)
+				if (footholdY <= deadZoneY)
 				{
 					isReadyItem = false;
 					StopItem();
