@@ -95,9 +95,9 @@ public class GameServiceManager : EventSingleton<GameServiceManager> {
 		} else if(IsIOS){
 			
 			if(IsLogin){
-				Social.ReportProgress(id, 100.0, (bool isSuccess2) => 
+				Social.ReportProgress(id, 100.0, (bool isSuccess) => 
 					{
-						if(isSuccess2){
+						if(isSuccess){
 							DataManager.GetData.achievementInfo.SubmitAchievement(id);
 						}
 						else {

@@ -63,24 +63,24 @@ public class PwSetResolution : MonoBehaviour {
             case ResolutionType.resolution_9v16:
                 break;
             case ResolutionType.resolution_10v16:
-                var scaleValue = 0.9f;
-                tmpScale = new Vector3(scaleValue, scaleValue, scaleValue);
+                var scale10v16 = 0.9f;
+                tmpScale = new Vector3(scale10v16, scale10v16, scale10v16);
                 break;
             case ResolutionType.resolution_3v4:
-                var scaleValue2 = 0.75f;
-                tmpScale = new Vector3(scaleValue2, scaleValue2, scaleValue2);
+                var scale3v4 = 0.75f;
+                tmpScale = new Vector3(scale3v4, scale3v4, scale3v4);
                 break;
             case ResolutionType.resolution_9v18_5:
-                var scaleValue3 = 1.15625f;
-                tmpScale = new Vector3(scaleValue3, scaleValue3, scaleValue3);
+                var scale9v18_5 = 1.15625f;
+                tmpScale = new Vector3(scale9v18_5, scale9v18_5, scale9v18_5);
                 break;
             case ResolutionType.resolution_9v18:
-            var scaleValue4 = 1.125f;
-                tmpScale = new Vector3(scaleValue4, scaleValue4, scaleValue4);
+            var scale9v18 = 1.125f;
+                tmpScale = new Vector3(scale9v18, scale9v18, scale9v18);
                 break;
             case ResolutionType.resolution_9v19_5:
-            var scaleValue5 = 1.21875f;
-                tmpScale = new Vector3(scaleValue5, scaleValue5, scaleValue5);
+            var scale9v19_5 = 1.21875f;
+                tmpScale = new Vector3(scale9v19_5, scale9v19_5, scale9v19_5);
                 break;
         }
         return tmpScale;

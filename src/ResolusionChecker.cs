@@ -26,8 +26,7 @@ public class ResolusionChecker : MonoBehaviour
 		{
 			// Example: a local position of (0, 100, 0) with an offset of (0, -40, 0) becomes (0,
 			// 60, 0).
-			Vector3 _chgPos = targetTransform[i].localPosition + movePosition[i];
-			targetTransform[i].localPosition = _chgPos;
+			targetTransform[i].localPosition += movePosition[i];
 		}
 	}
 }

@@ -25,8 +25,8 @@ public class UIMaster : GameEventHandler
             {
                 if(arrNames[i].Equals(uiName))
                 {
-                    PrefabName portName = (PrefabName)Enum.Parse(typeof(PrefabName), arrNames[i]);
-                    depth = (int)portName;
+                    PrefabName prefabName = (PrefabName)Enum.Parse(typeof(PrefabName), arrNames[i]);
+                    depth = (int)prefabName;
                     break;
                 }
             }
@@ -46,8 +46,7 @@ public class UIMaster : GameEventHandler
     {
         for (int i = 0; i < targetTransform.Count; ++i)
         {
-            Vector3 newvec3 = targetTransform[i].localPosition + movePosition[i];
-            targetTransform[i].localPosition = newvec3;
+            targetTransform[i].localPosition += movePosition[i];
         }
     }
 
