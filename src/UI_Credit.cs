@@ -46,14 +46,14 @@ public class UI_Credit : UIMaster {
         float stackValue = 0f;
         float maxValue = 20;
 
-        Vector3 temp1 = Vector3.zero;
-        Vector2 temp2 = Vector2.zero;
+        Vector3 panelPosition = Vector3.zero;
+        Vector2 clipOffset = Vector2.zero;
         while (true) {
-            temp1 = Vector3.Lerp(Vector3.zero, movePos, stackValue / maxValue);
-            temp2.y = -temp1.y;
+            panelPosition = Vector3.Lerp(Vector3.zero, movePos, stackValue / maxValue);
+            clipOffset.y = -panelPosition.y;
 
-            scrollViewPanel.transform.localPosition = temp1;
-            scrollViewPanel.clipOffset = temp2;
+            scrollViewPanel.transform.localPosition = panelPosition;
+            scrollViewPanel.clipOffset = clipOffset;
 
             if (stackValue == maxValue) break;
 

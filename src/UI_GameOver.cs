@@ -120,7 +120,7 @@ public class UI_GameOver : UIMaster {
         NJUtil.SetText(ref coinLabel, DataManager.GetData.commonInfo.GetCoin().ToString("n0"));
         NJUtil.SetText(ref getCoinLabel, MonoSingleton<TableManager>.Instance.GetCaption("lobby_0011"));
 
-        string scoreValue = string.Empty;
+        string bonusCoinText = string.Empty;
 
         if (DataManager.GetData.commonInfo.GetUsedBoostItem() == 3) {
             float trophyValue = 0f;
@@ -136,20 +136,20 @@ public class UI_GameOver : UIMaster {
             if (isFirstOpen) {
                 DataManager.GetData.commonInfo.UpdateCoin(bonusCoin);
             }
-            scoreValue = string.Format(" +{0}", bonusCoin);
+            bonusCoinText = string.Format(" +{0}", bonusCoin);
         }
 
         rewardScoreValue = DataManager.GetData.commonInfo.GetLastScore();
         rewardCoinValue = DataManager.GetData.commonInfo.GetLastCoin();
 
-        string coinValue1 = string.Empty;
+        string coinText = string.Empty;
 
-        if (!string.IsNullOrEmpty(scoreValue)) {
-            coinValue1 = string.Format("{0}{1}", DataManager.GetData.commonInfo.GetLastCoin().ToString("n0"), scoreValue);
+        if (!string.IsNullOrEmpty(bonusCoinText)) {
+            coinText = string.Format("{0}{1}", DataManager.GetData.commonInfo.GetLastCoin().ToString("n0"), bonusCoinText);
         } else {
-            coinValue1 = DataManager.GetData.commonInfo.GetLastCoin().ToString("n0");
+            coinText = DataManager.GetData.commonInfo.GetLastCoin().ToString("n0");
         }
-        NJUtil.SetText(ref rCoinLabel, coinValue1);
+        NJUtil.SetText(ref rCoinLabel, coinText);
         NJUtil.SetText(ref rRewardLabel, MonoSingleton<TableManager>.Instance.GetCaption("lobby_0009"));
 
         if (DataManager.GetData.commonInfo.isNewHighScore) {
@@ -226,8 +226,7 @@ public class UI_GameOver : UIMaster {
         while (true) {
 
             changeValue = Mathf.Lerp(startValue, endValue, stackValue / maxTime);
-            int temp = (int)changeValue;
-            NJUtil.SetText(ref rScoreLabel, temp.ToString("n0"));
+            NJUtil.SetText(ref rScoreLabel, ((int)changeValue).ToString("n0"));
 
             if (stackValue == maxTime) {
                 break;

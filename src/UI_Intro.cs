@@ -26,22 +26,22 @@ public class UI_Intro : UIMaster {
     }
 
 	void CheckResize() {
-		Vector3 temp = Vector3.one;
+		Vector3 scale = Vector3.one;
 		switch (EventSingleton<GameManager>.Instance.currentResolution) {
 			case ResolutionType.resolution_9v16:
 			case ResolutionType.resolution_9v18_5:
 			case ResolutionType.resolution_9v18:
-				temp *= 1.3f;
+				scale *= 1.3f;
 				break;
 			case ResolutionType.resolution_10v16:
-				temp *= 1.25f;
+				scale *= 1.25f;
 				break;
 			case ResolutionType.resolution_9v19_5:
-				temp *= 1.4f;
+				scale *= 1.4f;
 				break;
 		}
 
-		contentTransform.localScale = temp;
+		contentTransform.localScale = scale;
 	}
 
     public override void OnDestroy() {

@@ -216,8 +216,7 @@ public class UI_Main : UIMaster {
         }
 
         var toObj = itemSlotObj[toIndex - 1];
-        var temp = toObj.transform;
-        mCenter.CenterOn(temp);
+        mCenter.CenterOn(toObj.transform);
     }
 
     public void OnClickButton_RightItem() {
@@ -229,7 +228,6 @@ public class UI_Main : UIMaster {
         }
 
         var toObj = itemSlotObj[toIndex - 1];
-        var temp = toObj.transform;
-        mCenter.CenterOn(temp);
+        mCenter.CenterOn(toObj.transform);
     }
 }

@@ -73,8 +73,8 @@ public class UI_Quest : UIMaster
             // 코인 획득
             case GameEventType.Update_Coin:
                 {
-                    int reirisin = ge.ReadInt();
-                    NJUtil.SetText(ref coinLabel, reirisin.ToString("n0"));
+                    int coin = ge.ReadInt();
+                    NJUtil.SetText(ref coinLabel, coin.ToString("n0"));
                 }
                 break;
             case GameEventType.Quest_SkipComplete:

@@ -66,8 +66,8 @@ public class UI_Shop : UIMaster
             // 코인 얻었을 때.
             case GameEventType.Update_Coin:
                 {
-                    int reirisin = ge.ReadInt();
-                    NJUtil.SetText(ref coinLabel, reirisin.ToString("n0"));
+                    int coin = ge.ReadInt();
+                    NJUtil.SetText(ref coinLabel, coin.ToString("n0"));
                 }
                 break;
             case GameEventType.Watch_Ads_Character_Complete:
