@@ -1,6 +1,6 @@
 // The lobby's window prefabs (see Scenes.cs): the title, the intro, the lobby and its windows,
 // the shop's list item, the result window and the alert message. Each holds what its script's
-// public fields need (SCENES.md §3); windows are kept inactive (Scenes.Window<T>).
+// public fields need; windows are kept inactive (Scenes.Window<T>).
 using System.Collections.Generic;
 using UnityEngine;
 

@@ -1,5 +1,5 @@
 // The play prefabs (see Scenes.cs): the foothold, the character, the homing coin and the in-game
-// windows. Each holds what its script's fields need (SCENES.md §3-§5). Sizes are px in the play
+// windows. Each holds what its script's fields need. Sizes are px in the play
 // frame "World" (Scenes.RootScale): footholds sit at x = -240/0/240, so every box stays under
 // 240 px wide. The character's origin ends on a foothold's origin: the foothold's own box lies
 // just below that line, its hazard and pickup boxes just above it, where the character's body is.

@@ -158,7 +158,7 @@ public static partial class Scenes
 		}
 
 		// The managers wake (and register for events) before the touch panel's TouchController:
-		// BackGroundManager and UIController must see ChangeState first (SCENES.md §2).
+		// BackGroundManager and UIController must see ChangeState first.
 		GameObject managers = Obj("Managers");
 
 		// The UI: windows, the in-game containers and the touch panel.

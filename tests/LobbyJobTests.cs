@@ -1,5 +1,5 @@
 /*
- * The lobby's jobs (JOBS.md 3, 4, 14-20), each walked through the example as a player would:
+ * The lobby's jobs, each walked through the example as a player would:
  * the built program with the commands piped in (ExampleRun), a fresh --data folder for each.
  * s[i] is the screen after the i-th command.
  */
@@ -14,7 +14,7 @@ public class LobbyJobTests
     }
 
     [Fact]
-    public void Job03_IntroPagesAdvanceAndItsEndIsRemembered()
+    public void IntroPagesAdvanceAndItsEndIsRemembered()
     {
         string dir = ExampleRun.NewDataDir();
         string[] s = ExampleRun.Run("wait 6\nwait 2\nclick UI_Intro.OnPressButton\nkey escape\nquit\n", dir);
@@ -30,7 +30,7 @@ public class LobbyJobTests
     }
 
     [Fact]
-    public void Job04_LobbyShowsTheSaveAndArmsOnlyAnOwnedBoost()
+    public void LobbyShowsTheSaveAndArmsOnlyAnOwnedBoost()
     {
         string dir = ExampleRun.Seed(data =>
         {
@@ -48,7 +48,7 @@ public class LobbyJobTests
     }
 
     [Fact]
-    public void Job14_ShopSellsEachKindOfCharacter()
+    public void ShopSellsEachKindOfCharacter()
     {
         string dir = ExampleRun.Seed(data => data.commonInfo.UpdateCoin(300));
         string[] s = ExampleRun.Run("wait 6\nclick UI_Main.OnClickButton_Shop\n"
@@ -77,7 +77,7 @@ public class LobbyJobTests
     }
 
     [Fact]
-    public void Job15_CoinPacksByAdCoolDownAndInAppNeedsTheStore()
+    public void CoinPacksByAdCoolDownAndInAppNeedsTheStore()
     {
         string[] s = Play(ExampleRun.ToLobby + "click UI_Main.OnClickButton_Currency\nclick UI_Currency.OnClickButton_Purchased 1\n"
             + "wait 2\nclick UI_Currency.OnClickButton_Purchased 1\nclick UI_Currency.OnClickButton_Purchased 3\n");
@@ -91,7 +91,7 @@ public class LobbyJobTests
     }
 
     [Fact]
-    public void Job16_QuestRewardComesAfterItsAnimationAndSkipTakesAnAd()
+    public void QuestRewardComesAfterItsAnimationAndSkipTakesAnAd()
     {
         string dir = ExampleRun.Seed(data => data.questInfo.CurrentQuest().AddValue(1));
         string[] s = ExampleRun.Run("wait 6\nclick UI_Main.OnClickButton_Quest\nclick UI_Quest.OnClickButton_CompleteQuest\n"
@@ -107,7 +107,7 @@ public class LobbyJobTests
     }
 
     [Fact]
-    public void Job17_SettingsTogglesAreKeptAndTheirWindowsOpen()
+    public void SettingsTogglesAreKeptAndTheirWindowsOpen()
     {
         string dir = ExampleRun.NewDataDir();
         string[] s = ExampleRun.Run(ExampleRun.ToLobby + "click UI_Main.OnClickButton_Config\nclick UI_Config.OnClickButton_BGM\n"
@@ -133,7 +133,7 @@ public class LobbyJobTests
     }
 
     [Fact]
-    public void Job18_RemoveAdsNeedsTheStoreAndOnceBoughtOnlySaysSo()
+    public void RemoveAdsNeedsTheStoreAndOnceBoughtOnlySaysSo()
     {
         string[] s = Play(ExampleRun.ToLobby + "click UI_Main.OnClickButton_NoAds\nclick UI_RemoveAds.OnClickButton_Purchase\n");
         Assert.Contains("window UI_RemoveAds: Title=\"Remove Ads\" Content=\"Remove all banner and full-screen ads.\" Price=\"$2.99\"", s[5]);
@@ -146,7 +146,7 @@ public class LobbyJobTests
     }
 
     [Fact]
-    public void Job19_LeaderboardWhenSignedInElseTheWarning()
+    public void LeaderboardWhenSignedInElseTheWarning()
     {
         string[] s = Play(ExampleRun.ToLobby + "click UI_Main.OnClickButton_LeaderBoard\n");
         Assert.Contains("record: sign-in: succeeded", s[1]);
@@ -158,7 +158,7 @@ public class LobbyJobTests
     }
 
     [Fact]
-    public void Job20_BackClosesTheTopWindowThenAsksToQuit()
+    public void BackClosesTheTopWindowThenAsksToQuit()
     {
         string[] s = Play(ExampleRun.ToLobby + "click UI_Main.OnClickButton_Shop\nkey escape\nkey escape\n"
             + "click UI_GameQuit.OnClickButton_Close\nkey escape\nclick UI_GameQuit.OnClickButton_Quit\nshow\n");

@@ -1,5 +1,5 @@
 /*
- * The play jobs (JOBS.md 5-13), each walked through the example as a player would: the built
+ * The play jobs, each walked through the example as a player would: the built
  * program as a child process (ExampleRun), with --seed for a replayable layout. Runs that must
  * look at the footholds before each tap use PlayRun, which sends one command and reads its screen.
  */
@@ -26,7 +26,7 @@ public class PlayJobTests
     private const string Start = "wait 6\nclick UI_Main.OnClickButton_Start\nwait 2\n";
 
     [Fact]
-    public void Job05_StartConsumesTheBoostAndTheTutorialComesOnce()
+    public void StartConsumesTheBoostAndTheTutorialComesOnce()
     {
         string dir = ExampleRun.Seed(data => data.commonInfo.UpdateItem(3, 1));
         string[] s = ExampleRun.Run("wait 6\ncenter UI_Main 3\nclick UI_Main.OnClickButton_Start\nwait 2\n"
@@ -48,7 +48,7 @@ public class PlayJobTests
     }
 
     [Fact]
-    public void Job06_TapsJumpTheCameraClimbsAndStagesAdvance()
+    public void TapsJumpTheCameraClimbsAndStagesAdvance()
     {
         using (PlayRun p = new PlayRun(Returning(), "--seed", "1"))
         {
@@ -78,7 +78,7 @@ public class PlayJobTests
     }
 
     [Fact]
-    public void Job07_PickupsAndSpecialFootholds()
+    public void PickupsAndSpecialFootholds()
     {
         using (PlayRun p = new PlayRun(Returning(d => { d.commonInfo.UpdateItem(1, 1); d.commonInfo.UpdateItem(5, 1); }), "--seed", "1"))
         {
@@ -124,7 +124,7 @@ public class PlayJobTests
     }
 
     [Fact]
-    public void Job08_HazardsEndInAFall()
+    public void HazardsEndInAFall()
     {
         using (PlayRun p = new PlayRun(Returning(), "--seed", "1"))
         {
@@ -155,7 +155,7 @@ public class PlayJobTests
     }
 
     [Fact]
-    public void Job09_ReviveByBoostByCoinsOrNot()
+    public void ReviveByBoostByCoinsOrNot()
     {
         string[] s = ExampleRun.Run("wait 6\ncenter UI_Main 2\nclick UI_Main.OnClickButton_Start\nwait 2\n"
             + "tap center\nwait 1\ntap left\nwait 1.5\n"                          // 5-8: the bonus life revives at once
@@ -178,7 +178,7 @@ public class PlayJobTests
     }
 
     [Fact]
-    public void Job10_GameOverShowsTheResult()
+    public void GameOverShowsTheResult()
     {
         using (PlayRun p = new PlayRun(Returning(d => d.commonInfo.UpdateItem(3, 1)), "--seed", "1"))
         {
@@ -211,7 +211,7 @@ public class PlayJobTests
     }
 
     [Fact]
-    public void Job11_GachaForCoinsOrAnAd()
+    public void GachaForCoinsOrAnAd()
     {
         string quick = "click UI_GameOver.OnClickButton_Play\nwait 2\ntap left\nwait 1.5\nwait 3\n";
         string[] s = ExampleRun.Run(Start + "tap left\nwait 1.5\nwait 3\n"                   // 4-6: first result
@@ -228,7 +228,7 @@ public class PlayJobTests
     }
 
     [Fact]
-    public void Job12_RateTheAppOnceAfterFivePlays()
+    public void RateTheAppOnceAfterFivePlays()
     {
         string again = "click UI_GameOver.OnClickButton_Close\nclick UI_Main.OnClickButton_Start\nwait 2\ntap left\nwait 1.5\n";
         string[] s = ExampleRun.Run(Start + "tap left\nwait 1.5\nclick UI_RateAPP.OnClickButton_Link\nwait 4\n" + again,
@@ -242,7 +242,7 @@ public class PlayJobTests
     }
 
     [Fact]
-    public void Job13_PauseStopsTimeUntilBack()
+    public void PauseStopsTimeUntilBack()
     {
         string[] s = ExampleRun.Run(Start + "click InGameUI_Main.OnClickButton_Pause\nwait 2\nclick InGameUI_Pause.OnClickButton_Back\n"
             + "key escape\nkey escape\npause\nresume\nclick InGameUI_Pause.OnClickButton_Back\nwait 1\n", Returning(), "--seed", "1");

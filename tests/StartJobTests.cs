@@ -1,5 +1,5 @@
 /*
- * The start's jobs (JOBS.md 1, 2, 21, 22, 23), walked through the example as a player would.
+ * The start's jobs, walked through the example as a player would.
  * s[i] is the screen after the i-th command. The sound manager's stop is checked in-process.
  */
 using System;
@@ -15,7 +15,7 @@ using Xunit;
 public class StartJobTests
 {
     [Fact]
-    public void Job01_BootShowsTheTitleThenTheIntroWithTheManagersStarted()
+    public void BootShowsTheTitleThenTheIntroWithTheManagersStarted()
     {
         string[] s = ExampleRun.Run("wait 3\nwait 3\n", ExampleRun.NewDataDir());
         Assert.Contains("scene: Title", s[0]);
@@ -29,7 +29,7 @@ public class StartJobTests
     }
 
     [Fact]
-    public void Job02_BootFromTheAssetServerAndStayOnTheTitleWithoutIt()
+    public void BootFromTheAssetServerAndStayOnTheTitleWithoutIt()
     {
         string root = AppContext.BaseDirectory;
         while (!File.Exists(Path.Combine(root, "stubs", "asset_server.py"))) { root = Path.GetDirectoryName(root); }
@@ -73,7 +73,7 @@ public class StartJobTests
     }
 
     [Fact]
-    public void Job21_PauseSavesAndTheNextStartHasTheSameData()
+    public void PauseSavesAndTheNextStartHasTheSameData()
     {
         string dir = ExampleRun.NewDataDir();
         ExampleRun.Run(ExampleRun.ToLobby + "click UI_Main.OnClickButton_Currency\nclick UI_Currency.OnClickButton_Purchased 1\nkey escape\npause\n", dir);
@@ -85,7 +85,7 @@ public class StartJobTests
     }
 
     [Fact]
-    public void Job22_TheReminderIsScheduledInTheBackgroundAndCancelledOnReturn()
+    public void TheReminderIsScheduledInTheBackgroundAndCancelledOnReturn()
     {
         string[] s = ExampleRun.Run(ExampleRun.ToLobby + "pause\nresume\n", ExampleRun.NewDataDir());
         Assert.Contains("record: notification scheduled: Come back and jump higher! in 12h", s[5]);
@@ -93,7 +93,7 @@ public class StartJobTests
     }
 
     [Fact]
-    public void Job23_LobbyMusicStopsWithItsToggleAndStaysOff()
+    public void LobbyMusicStopsWithItsToggleAndStaysOff()
     {
         string dir = ExampleRun.NewDataDir();
         string[] s = ExampleRun.Run(ExampleRun.ToLobby + "click UI_Main.OnClickButton_Config\nclick UI_Config.OnClickButton_BGM\nquit\n", dir);
@@ -104,7 +104,7 @@ public class StartJobTests
     }
 
     [Fact]
-    public void Job23_AStopSilencesEverySourceOfThatSound()
+    public void AStopSilencesEverySourceOfThatSound()
     {
         GameFixture.LoadTables();
         NJUtil.SendGameEvent(GameEventType.PlaySound, "SFX_30");
