@@ -85,7 +85,7 @@ public class AudioManager : EventSingleton<AudioManager>
 
 	private void Awake()
 	{
-		Object.DontDestroyOnLoad(base.gameObject);
+		Object.DontDestroyOnLoad(gameObject);
 		RegisterGameEvent(GameEventType.EndofZoomout);
 		RegisterGameEvent(GameEventType.Next_Stage);
 		RegisterGameEvent(GameEventType.Dead_Character);
@@ -99,7 +99,7 @@ public class AudioManager : EventSingleton<AudioManager>
 		RegisterGameEvent(GameEventType.OnChangeBGM);
 		for (int i = 0; i < 21; i++)
 		{
-			instanceAudioSource.Add(new AudioSourceInfo(base.gameObject.AddComponent<AudioSource>()));
+			instanceAudioSource.Add(new AudioSourceInfo(gameObject.AddComponent<AudioSource>()));
 		}
 	}
 
